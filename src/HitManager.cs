@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Trigger hitbox that deals a random damage roll to whichever enemy or player enters it.
+/// </summary>
+public class HitManager : MonoBehaviour
+{
+    /// <summary>
+    /// Needs at least two entries: the int Random.Range draws from Damage[0] up to but not
+    /// including Damage[1].
+    /// </summary>
+    public int[] Damage;
+
+    public bool isPlayer = false;
+
+    Vector2 startPos;
+
+	void Start()
+    {
+        // Knockback side is judged from this spawn position, not the current one.
+        startPos = transform.position;
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Enemy"))
+        {
+            // Target to the right of the start gives 1, otherwise -1, including when directly
+            // above.
+            float RandomPoint = startPos.x - collision.transform.position.x;
+            if (RandomPoint < 0)
+            {
+                RandomPoint = 1;
+            }
+            else
+            {
+                RandomPoint = -1;
+            }
+
+            collision.gameObject.GetComponent<EnemyController>().Damage(Random.Range(Damage[0], Damage[1]), RandomPoint, collision.transform.position, isPlayer);
+
+            GetComponent<AudioSource>().Play();
+        }
+        else if(collision.CompareTag("Player"))
+        {
+            float RandomPoint = startPos.x - collision.transform.position.x;
+
+            if (RandomPoint < 0)
+            {
+                RandomPoint = 1;
+            }
+            else
+            {
+                RandomPoint = -1;
+            }
+
+            collision.gameObject.GetComponent<PlayerController>().Damage(Random.Range(Damage[0], Damage[1]), RandomPoint, collision.transform.position);
+
+            GetComponent<AudioSource>().Play();
+        }
+    }
+}
