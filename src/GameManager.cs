@@ -290,7 +290,10 @@ public class GameManager : MonoBehaviour
 
                 case "Close setting":
                     SettingWindows.GetComponent<Animator>().Play("Close");
-                    FindObjectOfType<Admob_Runner>().BannerManager(true);
+                    if(GlobalData.NoADSPurchaser == 0)
+                    {
+                        FindObjectOfType<Admob_Runner>().BannerManager(true);
+                    }
                     yield return new WaitForSeconds(0.25f);
                     SettingWindows.SetActive(false);
                 break;
@@ -359,6 +362,11 @@ public class GameManager : MonoBehaviour
             DeadInfoObj.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = nickName;
             StartCoroutine(DeadInfoCorountine());
 
+        }
+        if(GlobalData.TutorialStage == 0 && FindObjectOfType<TutorialManager>().step == 4)
+        {
+            FindObjectOfType<TutorialManager>().ShowMessage("Good job! You took some hits, though. Use the first-aid kit to heal.", 1);
+            FindObjectOfType<TutorialManager>().step = 5;
         }
         if(GlobalData.TutorialStage == 0 && FindObjectOfType<TutorialManager>().step == 9)
         {
@@ -1297,6 +1305,10 @@ public class GameManager : MonoBehaviour
 
     public void OpenSetting()
     {
-
+        SettingWindows.SetActive(true);
+        if(GlobalData.NoADSPurchaser == 0)
+        {
+            FindObjectOfType<Admob_Runner>().BannerManager(false);
+        }
     }
 }

@@ -104,6 +104,8 @@ public class LoadingManager : MonoBehaviour
                 case 2:
                     break;
             }
+            GlobalData.isFirstStart = 0;
+            PlayerPrefs.SetInt("isFirstStart", GlobalData.isFirstStart);
         }
     }
 

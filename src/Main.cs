@@ -146,6 +146,10 @@ public class Main : MonoBehaviour
     /// </summary>
     void LoadData()
     {
+        if (PlayerPrefs.HasKey("isFirstStart"))
+        {
+            GlobalData.isFirstStart = PlayerPrefs.GetInt("isFirstStart");
+        }
         if (PlayerPrefs.HasKey("SessionCount"))
         {
             GlobalData.SessionCount = PlayerPrefs.GetInt("SessionCount");

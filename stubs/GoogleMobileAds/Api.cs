@@ -1,0 +1,84 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no ad network is reached. A loaded
+// ad is ready at once; showing a loaded rewarded video raises OnAdRewarded, then OnAdClosed, as a
+// video watched to its end does.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId) { }
+        public static void SetiOSAppPauseOnBackground(bool pause) { }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() => new AdRequest();
+        }
+    }
+
+    public class AdSize
+    {
+        public readonly int Width, Height;
+        AdSize(int width, int height) { Width = width; Height = height; }
+        public static readonly AdSize Banner = new AdSize(320, 50);
+    }
+
+    public enum AdPosition { Top, Bottom }
+
+    public class BannerView
+    {
+        readonly AdSize size;
+        public bool IsShown { get; private set; }
+
+        public BannerView(string adUnitId, AdSize size, AdPosition position) { this.size = size; }
+        public void LoadAd(AdRequest request) { IsShown = true; }
+        public void Show() { IsShown = true; }
+        public void Hide() { IsShown = false; }
+        public void Destroy() { IsShown = false; }
+        public float GetWidthInPixels() => size.Width;
+        public float GetHeightInPixels() => size.Height;
+    }
+
+    public class InterstitialAd
+    {
+        bool loaded;
+
+        /// <summary>How many interstitials have been shown in this run.</summary>
+        public static int ShownCount { get; private set; }
+
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) { loaded = true; }
+        public bool IsLoaded() => loaded;
+        public void Show() { if (loaded) { loaded = false; ShownCount++; } }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type = "coins";
+        public double Amount = 1;
+    }
+
+    public class RewardBasedVideoAd
+    {
+        bool loaded;
+
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public void LoadAd(AdRequest request, string adUnitId) { loaded = true; }
+        public bool IsLoaded() => loaded;
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            OnAdRewarded?.Invoke(this, new Reward());
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
