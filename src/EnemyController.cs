@@ -398,21 +398,22 @@ public class EnemyController : MonoBehaviour
             if (TargetWeapon == null)
             {
                 List<float> Dist = new List<float>();
+                List<GameObject> ActiveWeapons = new List<GameObject>();
                 for (int i = 0; i < gManager.AllWeapons.Count; i++)
                 {
                     if(gManager.AllWeapons[i].activeInHierarchy)
                     {
                         Dist.Add(Vector2.Distance(transform.position, gManager.AllWeapons[i].transform.position));
+                        ActiveWeapons.Add(gManager.AllWeapons[i]);
                     }
                 }
                 if(Dist.Count > 0)
                 {
-                    // Dist skips inactive weapons, so its indices drift from AllWeapons whenever
-                    // an inactive one sits earlier in the list. The activeInHierarchy test only
-                    // accepts the looked-up entry if it is active.
-                    if (gManager.AllWeapons[Dist.IndexOf(Dist.Min())].activeInHierarchy)
+                    // Dist skips inactive weapons, so the nearest is looked up in ActiveWeapons,
+                    // which shares its indices.
+                    if (ActiveWeapons[Dist.IndexOf(Dist.Min())].activeInHierarchy)
                     {
-                        TargetWeapon = gManager.AllWeapons[Dist.IndexOf(Dist.Min())];
+                        TargetWeapon = ActiveWeapons[Dist.IndexOf(Dist.Min())];
                     }
                 }
 

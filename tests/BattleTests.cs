@@ -1,0 +1,134 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests
+{
+    static PlayerController Player => Play.Get<PlayerController>();
+    static GameManager Manager => Play.Get<GameManager>();
+    static float X(Component c) => c.transform.position.x;
+
+    /// <summary>A pickup of the level's loot kinds (0 a kit, 3 a pistol, 6 a shotgun, 7 an AK-47), dropped at x in the current level.</summary>
+    static GameObject Drop(int loot, float x)
+    {
+        var go = Object.Instantiate(Manager.Loots[loot], new Vector3(x, -1.5f), Quaternion.identity);
+        go.name = Manager.Loots[loot].name;
+        go.transform.SetParent(Manager.LevelIsCurrent.transform);
+        return go;
+    }
+
+    static EnemyController SpawnBot(float x)
+    {
+        Manager.SpawnBot(Manager.LevelIsCurrent.transform, 1);
+        var bot = Manager.AllBots.Last().GetComponent<EnemyController>();
+        bot.transform.parent.position = new Vector2(x, 0);
+        return bot;
+    }
+
+    [Fact]
+    public void Player_WalksTurnsPicksUpHealsShootsAndDiesIntoGameOver()
+    {
+        using var play = new Play(Play.Veteran());
+        play.ToBattle();
+        float start = X(Player);
+        play.Do("touch MoveJoystick 150 0");
+        play.Wait(1);
+        play.Do("release MoveJoystick");
+        Assert.InRange(X(Player) - start, 4.5f, 5.5f);
+        Assert.Equal(-1, Player.transform.localScale.x);
+
+        var pistol = Drop(3, X(Player) - 2);
+        Drop(0, X(Player) - 3);
+        play.Do("touch MoveJoystick -150 0");
+        play.Wait(0.8f);
+        play.Do("release MoveJoystick");
+        Assert.Equal("Pistol", Player.CurrentWeapon.name);
+        Assert.Equal(1, Player.numberTypeWeapon);
+        Assert.DoesNotContain(pistol, Manager.AllWeapons);
+        Assert.Equal(1, Player.KitCount);
+        Assert.True(Play.Shown("ButtonHealth"));
+
+        Player.Damage(30, 1, Vector2.zero);
+        play.Do("tap PlayerController.HealthButtonDown");
+        Assert.Equal(100, Player.Health);
+        play.Wait(0.1f);
+        Assert.False(Play.Shown("ButtonHealth"));
+
+        play.Do("touch AttackJoystick 150 0");
+        play.Wait(0.1f);
+        Assert.Equal(-1, Player.transform.localScale.x);
+        Assert.Equal(6, Player.CurrentWeapon.AmmoCaseCount);
+        Assert.Contains(SceneManager.GetActiveScene().GetRootGameObjects(), go => go.name == "Bullet(Clone)");
+        play.Do("release AttackJoystick");
+
+        Player.Damage(200, 1, Vector2.zero);
+        Assert.False(Player.enabled);
+        play.Wait(1);
+        Assert.True(Play.Shown("GameOverWindow"));
+    }
+
+    [Fact]
+    public void Bots_PickUpAWeapon_ShootThePlayer_AndDieByThePlayersHandDroppingIt()
+    {
+        using var play = new Play(Play.Veteran());
+        play.ToBattle();
+        var bot = SpawnBot(X(Player) - 6);
+        Drop(3, X(Player) - 7);
+        play.Wait(2);
+        Assert.Equal("Pistol", bot.CurrentWeapon.name);
+        Assert.Equal(1, bot.typeWeapon);
+        Assert.True(Player.Health < 100);
+
+        int players = Manager.GeneralCountPlayers;
+        bot.Armor = 10;
+        Drop(7, X(Player));
+        play.Wait(0.1f);
+        play.Do($"touch AttackJoystick {(X(bot) < X(Player) ? -150 : 150)} 0");
+        play.Wait(0.5f);
+        Assert.True(bot.Armor <= 0);
+        play.Wait(2);
+        play.Do("release AttackJoystick");
+        Assert.True(bot.Health <= 0);
+        Assert.True(bot.PhisicsBody.activeSelf);
+        Assert.False(bot.Body.activeSelf);
+        Assert.Equal(1, Manager.CountKill);
+        Assert.Equal(players - 1, Manager.GeneralCountPlayers);
+        Assert.Contains(Manager.AllWeapons, w => w.name == "Pistol");
+        Assert.True(Play.Shown("DeadInfo"));
+        play.Wait(6);
+        Assert.False(bot);
+    }
+
+    [Fact]
+    public void Hits_BulletsPelletsAndMeleeDamageWithAKnockBackSide()
+    {
+        using var play = new Play(Play.Veteran());
+        play.ToBattle();
+        var bot = SpawnBot(X(Player) - 1);
+        play.Wait(0.05f);
+        bot.enabled = false;
+        play.Do("touch AttackJoystick -150 0");
+        play.Wait(0.2f);
+        play.Do("release AttackJoystick");
+        Assert.InRange(bot.Health, 80.5f, 90);
+
+        bot.transform.parent.position = new Vector2(X(Player) - 5, 0);
+        Drop(6, X(Player));
+        play.Wait(0.1f);
+        float before = bot.Health;
+        play.Do("touch AttackJoystick -150 0");
+        play.Wait(0.2f);
+        play.Do("release AttackJoystick");
+        Assert.True(bot.Health < before);
+        Assert.Equal(1, Player.CurrentWeapon.AmmoCaseCount);
+
+        var bullet = Object.Instantiate(bot.Bullet, new Vector3(X(Player) - 2, -0.2f), Quaternion.identity).GetComponent<BulletManager>();
+        bullet.Damage = 7;
+        bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(30, 0);
+        play.Wait(0.2f);
+        Assert.Equal(93, Player.Health);
+        Assert.False(bullet);
+    }
+}
