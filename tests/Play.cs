@@ -70,10 +70,11 @@ public class Play : IDisposable
 
     public static object Show(string path) => Commands.Show(path);
 
-    /// <summary>From the menu's Play to the running "Game" scene.</summary>
-    public void ToBattle()
+    /// <summary>From the menu's Play to the running "Game" scene; the seed picks the level (7: B4, 1: A1).</summary>
+    public void ToBattle(int seed = 7)
     {
         Wait(6);
+        UnityEngine.Random.InitState(seed);
         Do("tap Main.StartLoading");
         Wait(7.5f);
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
