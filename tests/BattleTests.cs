@@ -19,8 +19,20 @@ public class BattleTests
         return go;
     }
 
+    /// <summary>The current level's loot goes, so that bots only see the weapons a test drops.</summary>
+    static void ClearLoot()
+    {
+        foreach (Transform point in Manager.LevelIsCurrent.transform.Find("Props/LootPoints"))
+            foreach (Transform loot in point)
+            {
+                Manager.AllWeapons.Remove(loot.gameObject);
+                Object.Destroy(loot.gameObject);
+            }
+    }
+
     static EnemyController SpawnBot(float x)
     {
+        ClearLoot();
         Manager.SpawnBot(Manager.LevelIsCurrent.transform, 1);
         var bot = Manager.AllBots.Last().GetComponent<EnemyController>();
         bot.transform.parent.position = new Vector2(x, 0);

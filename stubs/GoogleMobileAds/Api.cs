@@ -31,13 +31,12 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         readonly AdSize size;
-        public bool IsShown { get; private set; }
 
         public BannerView(string adUnitId, AdSize size, AdPosition position) { this.size = size; }
-        public void LoadAd(AdRequest request) { IsShown = true; }
-        public void Show() { IsShown = true; }
-        public void Hide() { IsShown = false; }
-        public void Destroy() { IsShown = false; }
+        public void LoadAd(AdRequest request) { }
+        public void Show() { }
+        public void Hide() { }
+        public void Destroy() { }
         public float GetWidthInPixels() => size.Width;
         public float GetHeightInPixels() => size.Height;
     }
@@ -55,11 +54,7 @@ namespace GoogleMobileAds.Api
         public void Show() { if (loaded) { loaded = false; ShownCount++; } }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type = "coins";
-        public double Amount = 1;
-    }
+    public class Reward : EventArgs { }
 
     public class RewardBasedVideoAd
     {

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
         public static double timeAsDouble { get; internal set; }
-        public static float time => (float)timeAsDouble;
         public static int frameCount { get; internal set; }
     }
 

@@ -217,7 +217,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag(string value) => gameObject.CompareTag(value);
         public void SendMessageUpwards(string methodName, object value = null) => gameObject.SendMessageUpwards(methodName, value);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

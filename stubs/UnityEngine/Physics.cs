@@ -88,7 +88,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal const float gravity = -9.81f;
-        internal static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        internal static readonly List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>();
 
         /// <summary>The first enabled, active collider on the mask's layers whose box meets the circle.</summary>
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
@@ -126,7 +126,7 @@ namespace UnityEngine
                         }
                     }
             }
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
@@ -141,7 +141,7 @@ namespace UnityEngine
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList())
                 Send(pair, "OnTriggerExit2D");
             touching.Clear();
-            touching.UnionWith(now);
+            touching.AddRange(now);
         }
 
         static void Send((Collider2D a, Collider2D b) pair, string message)
