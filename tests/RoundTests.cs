@@ -62,6 +62,8 @@ public class RoundTests
     {
         using var play = new Play(Play.Veteran());
         play.ToBattle(1);
+        // The bots that each arrival spawns must not end the round before the last trip.
+        Player.Health = 1000;
         Assert.Equal("A1", Manager.currentNameLevel);
         Walk(play, -15);
         var camera = Play.Get<CameraManager>().transform;
@@ -99,6 +101,7 @@ public class RoundTests
     {
         using var play = new Play(Play.Veteran());
         play.ToBattle(1);
+        Player.Health = 1000;
         Assert.Equal(new Vector3(-32, -3), Play.Obj("PlayerMark").transform.position);
         play.Do("tap PathManager.TargetVectorPos -20.5,-2");
         Assert.Equal(new[] { "A1", "B1", "C1", "D1" }, CurBox);

@@ -43,7 +43,7 @@ public class RuleTests
     public void Player_HealsOnlyWithAKit()
     {
         using var play = new Play(Play.Veteran());
-        ArmWithPistol(play);
+        play.ToBattle();
         Player.Damage(40, 1, Vector2.zero);
         play.Do("tap PlayerController.HealthButtonDown");
         Assert.Equal(60, Player.Health);

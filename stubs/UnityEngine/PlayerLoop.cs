@@ -131,6 +131,7 @@ namespace UnityEngine
             toDestroy.Clear();
             delayedDestroy.Clear();
             Physics2D.touching.Clear();
+            fixedTime = 0;
             activeScene = name;
             suspended++;
             try { builders[name](); }
