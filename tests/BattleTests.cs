@@ -84,7 +84,8 @@ public class BattleTests
     [Fact]
     public void Bots_PickUpAWeapon_ShootThePlayer_AndDieByThePlayersHandDroppingIt()
     {
-        using var play = new Play(Play.Veteran());
+        using var play = new Play(Play.Veteran(("isGetMission", 1), ("SelectedActiveMission0", 0), ("SelectedActiveMission1", 10),
+            ("SelectedActiveMission2", 12), ("SelectedActiveMission3", 5), ("SelectedActiveMission4", 6)));
         play.ToBattle();
         var bot = SpawnBot(X(Player) - 6);
         Drop(3, X(Player) - 7);
@@ -106,6 +107,9 @@ public class BattleTests
         Assert.True(bot.PhisicsBody.activeSelf);
         Assert.False(bot.Body.activeSelf);
         Assert.Equal(1, Manager.CountKill);
+        Assert.Equal(1, PlayerPrefs.GetInt("MissionValue0"));
+        Assert.Equal(1, PlayerPrefs.GetInt("MissionValue10"));
+        Assert.Equal(0, PlayerPrefs.GetInt("MissionValue12"));
         Assert.Equal(players - 1, Manager.GeneralCountPlayers);
         Assert.Contains(Manager.AllWeapons, w => w.name == "Pistol");
         Assert.True(Play.Shown("DeadInfo"));
