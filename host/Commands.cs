@@ -117,7 +117,7 @@ public class Commands
         send(go.GetComponent<VirtualJoystick>(), data);
     }
 
-    /// <summary>The value at Type.field[.field]: a field or property of the active component, or of a static class.</summary>
+    /// <summary>The value at Type.field[.field]: a field or property of the active component, or of a static class; a number picks an element of a list.</summary>
     public static object Show(string path)
     {
         string[] names = path.Split('.');
@@ -126,6 +126,11 @@ public class Commands
         foreach (string name in names.Skip(1))
         {
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            if (value is IList list && int.TryParse(name, out int index))
+            {
+                value = list[index];
+                continue;
+            }
             System.Type t = value?.GetType() ?? type;
             FieldInfo f = t.GetField(name, flags);
             value = f != null ? f.GetValue(value) : t.GetProperty(name, flags)?.GetValue(value) ?? throw new ArgumentException("no member " + name);
@@ -137,8 +142,8 @@ public class Commands
     static string Format(object value)
     {
         if (value is string s) return s;
-        if (value is IEnumerable list) return "[" + string.Join(", ", list.Cast<object>().Select(Format)) + "]";
         if (value is UnityEngine.Object o) return o ? o.name : "null";
+        if (value is IEnumerable list) return "[" + string.Join(", ", list.Cast<object>().Select(Format)) + "]";
         return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null";
     }
 
