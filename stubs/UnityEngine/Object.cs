@@ -46,17 +46,13 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original, null, false, position, rotation);
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, position, rotation);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null, null);
 
-        static T Instantiate<T>(T original, Transform parent, bool unused, Vector3? position = null, Quaternion? rotation = null) where T : Object
+        static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             PlayerLoop.suspended++;

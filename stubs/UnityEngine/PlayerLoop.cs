@@ -139,12 +139,13 @@ namespace UnityEngine
             foreach (Transform root in roots.ToList()) Activate(root.gameObject);
         }
 
-        /// <summary>One frame of the given length: fixed steps with physics, Start, Update, coroutines, then destruction and a pending scene load.</summary>
+        /// <summary>One frame of the given length: Start, fixed steps with physics, Update, coroutines, then destruction and a pending scene load.</summary>
         public static void RunFrame(float seconds)
         {
             inFrame = true;
             Time.frameCount++;
             float scaled = seconds * Time.timeScale;
+            StartPending();
             fixedTime += scaled;
             while (fixedTime >= Time.fixedDeltaTime - 1e-6f)
             {
@@ -155,12 +156,7 @@ namespace UnityEngine
             }
             Time.deltaTime = scaled;
             Time.timeAsDouble += scaled;
-            foreach (MonoBehaviour b in Running().Where(b => !b.started).ToList())
-            {
-                if (!IsRunning(b)) continue;
-                b.started = true;
-                Call(b, "Start", null);
-            }
+            StartPending();
             foreach (MonoBehaviour b in Running().Where(b => b.started)) Call(b, "Update", null);
             foreach (Coroutine c in coroutines.ToList())
             {
@@ -184,6 +180,17 @@ namespace UnityEngine
                 string name = pendingScene;
                 pendingScene = null;
                 LoadScene(name);
+            }
+        }
+
+        /// <summary>Start, before the script's first FixedUpdate or Update.</summary>
+        static void StartPending()
+        {
+            foreach (MonoBehaviour b in Running().Where(b => !b.started))
+            {
+                if (!IsRunning(b)) continue;
+                b.started = true;
+                Call(b, "Start", null);
             }
         }
 
