@@ -11,7 +11,6 @@ public class PlayerController : MonoBehaviour
 {
     [Header("Weapons")]
     public List<GameObject> AllWeapons = new List<GameObject>();
-    public GameObject[] Weapons = new GameObject[3];
     public WeaponManager CurrentWeapon;
     public int numberTypeWeapon;
     public GameObject Bullet;
@@ -168,8 +167,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// The pickup is removed from GameManager and destroyed; the held copy with its name takes its
-    /// slot, by WeaponType, as EnemyController.EquipObj does.
+    /// The pickup is removed from GameManager and destroyed; the held copy with its name is shown
+    /// and numberTypeWeapon takes its WeaponType, as EnemyController.EquipObj does.
     /// </summary>
     void EquipObj(GameObject obj)
     {
@@ -180,7 +179,6 @@ public class PlayerController : MonoBehaviour
             CurrentWeapon.StopShoot();
             CurrentWeapon.gameObject.SetActive(false);
         }
-        Weapons[pickup.WeaponType] = _obj;
         numberTypeWeapon = pickup.WeaponType;
         _obj.SetActive(true);
         CurrentWeapon = _obj.GetComponent<WeaponManager>();

@@ -104,12 +104,10 @@ namespace UnityEngine
     {
         /// <summary>Clip events by state: the methods that playing the state sends to this object.</summary>
         public Dictionary<string, string[]> events = new Dictionary<string, string[]>();
-        public string state = "";
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void Play(string stateName)
         {
-            state = stateName;
             if (events.TryGetValue(stateName, out string[] methods))
                 foreach (string method in methods) gameObject.SendMessage(method);
         }
