@@ -148,7 +148,8 @@ public static partial class Scenes
         Node("Bat", bot.BagHandle, 0, 0, false);
         Node("Pistol", bot.BagPistol, 0, 0, false);
         foreach (string bagged in new[] { "Shotgun", "Ak47", "Sniper" }) Node(bagged, bot.BagMashinegun, 0, 0, false);
-        var hand = Node("Hand", go.transform, -0.5f, 0.3f).transform;
+        // The hand is part of the body, which death hides, with the weapons it holds.
+        var hand = Node("Hand", bot.Body.transform, -0.5f, 0.3f).transform;
         bot.AllWeapons = Enumerable.Range(0, WeaponStats.Length).Select(i => HeldWeapon(i, hand)).ToList();
         return holder;
     }

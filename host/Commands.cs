@@ -77,6 +77,8 @@ public class Commands
     {
         string[] parts = rest.Split(' ', 2);
         string[] target = parts[0].Split('.');
+        // The store calls it when the no-ads purchase completes; no button does, and there is no billing here.
+        if (parts[0] == "Main.NoADSPurchase") throw new ArgumentException("only the store calls it, on a purchase");
         Component component = Active(ScriptType(target[0]));
         MethodInfo method = component.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
         object[] args = parts.Length > 1 ? new[] { Argument(parts[1], method.GetParameters()[0].ParameterType) } : null;

@@ -142,7 +142,6 @@ public static partial class Scenes
         for (int i = 0; i < 7; i++)
         {
             var cell = Picture("Day" + (i + 1), days.transform, null);
-            cell.color = Color.gray;
             Label("Day", cell.transform, "Day " + (i + 1));
             Picture("Icon", cell.transform, Blank("prize"));
             Label("Prize", cell.transform, prizes[i]);
@@ -224,13 +223,14 @@ public static partial class Scenes
         Label("Kills", player.transform);
         board.Player = player;
         var rows = Ui("Rows", window.transform);
-        string[] names = { "Kalel", "Jando", "Waris", "Geyko", "Iaven", "Yikaa", "Celol", "Dissi", "Frwea", "Laito" };
-        int[] kills = { 520, 340, 215, 160, 95, 60, 35, 20, 8, 2 };
+        // The rows as laid, not in kills order, each with its place by kills; child 4 holds the kills.
+        string[] names = { "Dissi", "Waris", "Laito", "Kalel", "Yikaa", "Geyko", "Frwea", "Jando", "Celol", "Iaven" };
+        int[] kills = { 20, 215, 2, 520, 60, 160, 8, 340, 35, 95 };
+        int[] places = { 8, 3, 10, 1, 6, 4, 9, 2, 7, 5 };
         for (int i = 0; i < names.Length; i++)
         {
-            // Child 4 holds the kills, a number.
             var row = Ui("Row" + i, rows.transform);
-            Label("Place", row.transform, (i + 1).ToString());
+            Label("Place", row.transform, places[i].ToString());
             Picture("Avatar", row.transform, Blank("avatar" + i % 7));
             Label("Nickname", row.transform, names[i]);
             Picture("Flag", row.transform, Blank(FlagNames[i % FlagNames.Length]));

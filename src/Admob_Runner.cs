@@ -60,10 +60,20 @@ public class Admob_Runner : MonoBehaviour
             RequestBanner();
             RequestInterstitial();
         }
+        // The rewarded video object is a shared instance, so this runner's handlers are added
+        // once here and taken off again in OnDestroy.
+        videoView = RewardBasedVideoAd.Instance;
+        videoView.OnAdRewarded += VideoHandelReward;
+        videoView.OnAdClosed += VideoAdClosed;
         LoadRewardedVideoAd();
         // Runs after RequestBanner, since the overlay size is read from the banner view.
         SizeBannerManager();
         
+    }
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdRewarded -= VideoHandelReward;
+        RewardBasedVideoAd.Instance.OnAdClosed -= VideoAdClosed;
     }
     void Update()
     {
@@ -99,11 +109,6 @@ public class Admob_Runner : MonoBehaviour
     }
     private void LoadRewardedVideoAd()
     {
-        // The rewarded video object is a shared instance, so every reload adds these handlers
-        // again.
-        videoView = RewardBasedVideoAd.Instance;
-        videoView.OnAdRewarded += VideoHandelReward;
-        videoView.OnAdClosed += VideoAdClosed;
         AdRequest videoRequest = new AdRequest.Builder().Build();
         videoView.LoadAd(videoRequest, _videoId);
     }
@@ -178,6 +183,7 @@ public class Admob_Runner : MonoBehaviour
                     targetCard.transform.parent.parent.GetComponent<PlaceOfChestManager>().OpenVideoCard();
                 break;
             case "Game":
+            case "Tutorial":
                 FindObjectOfType<GameManager>().isRewardedVideoADS();
                 break;
         }

@@ -15,10 +15,7 @@ public class Bullet_Shotgun : MonoBehaviour
             // A positive x scale sends pellets left; the sign follows the shooter's facing.
             tempBullet.GetComponent<Rigidbody2D>().velocity = transform.localScale.x > 0 ? -tempBullet.transform.right * 30 : tempBullet.transform.right * 30;
             tempBullet.GetComponent<BulletManager>().Damage = Damage;
-            // Only the first pellet carries the isPlayer flag; the other four keep the prefab
-            // value.
-            if (i==0)
-                tempBullet.GetComponent<BulletManager>().isPlayer = isPlayer;
+            tempBullet.GetComponent<BulletManager>().isPlayer = isPlayer;
             tempBullet.transform.localScale = tempBullet.transform.localScale * 0.5f;
             // Pellets are removed after 0.35 s, which at speed 30 sets the range to about 10.5
             // units.

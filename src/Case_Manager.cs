@@ -94,6 +94,7 @@ public class Case_Manager : MonoBehaviour
         if (GlobalData.ChestCount[number] > 0)
         {
             PlaceManager.numberChest = number;
+            PlaceManager.DealPrizes();
             ChestObj.GetComponent<Image>().sprite = PlaceManager.ChestSprite[number];
             ChestObj.transform.localScale = new Vector2(0.5f, 0.5f);
             ChestObj.transform.position = AllChest[number].transform.position;

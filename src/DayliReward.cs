@@ -16,7 +16,7 @@ public class DayliReward : MonoBehaviour
 
     [Header("RewardedChest")]
     public GameObject MainWindow, RewardedVideoWindow, RewardedWindow;
-    private int[] savedTime = new int[4];
+    private int[] savedTime = new int[6];
     public Animator RewardAnim;
     public Text TimeText;
     private System.DateTime newRewardedTime;
@@ -43,7 +43,7 @@ public class DayliReward : MonoBehaviour
         // 5th gives 2.
         countDay = int.Parse(System.DateTime.Now.Subtract(currentDate).Days.ToString());
         if (isAddTime==1)
-                    newRewardedTime = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
+                    newRewardedTime = new System.DateTime(savedTime[5], savedTime[4], savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
     }
 
     private void SaveDate()
@@ -92,16 +92,18 @@ public class DayliReward : MonoBehaviour
     }
     public void ShowReward()
     {
-        // After day 6 the seven-day run is over and nothing is shown.
-        if (countDay > 6) return;
-
-        // If yesterday's prize was not claimed the run restarts from today; the window opens only
-        // after tutorial stage 3.
-        if (countDay != 0 && OpenedDays[countDay - 1] == 0)
+        // After day 6, or if yesterday's prize was not claimed, a fresh run starts from today; the
+        // window opens only after tutorial stage 3.
+        if (countDay > 6 || countDay != 0 && OpenedDays[countDay - 1] == 0)
         {
             SaveDate();
+            countDay = 0;
+            for (int i = 0; i < OpenedDays.Length; i++)
+            {
+                OpenedDays[i] = 0;
+                PlayerPrefs.SetInt("OpenedDays" + i, 0);
+            }
         }
-        else
         if (OpenedDays[countDay] == 0 && GlobalData.TutorialStage>=3)
         {
             RewardWindow.SetActive(true);
@@ -146,6 +148,7 @@ public class DayliReward : MonoBehaviour
                 PlayerPrefs.SetInt("isOpenedSkins8", 1);
                 break;
         }
+        FindObjectOfType<MissionManager>().CheckNewReward();
         
         StartCoroutine(CloseRewardWindow());
     }
@@ -195,6 +198,10 @@ public class DayliReward : MonoBehaviour
                     PlayerPrefs.SetInt("Second", savedTime[2]);
                     savedTime[3] = newRewardedTime.Day;
                     PlayerPrefs.SetInt("DayReward", savedTime[3]);
+                    savedTime[4] = newRewardedTime.Month;
+                    PlayerPrefs.SetInt("MonthReward", savedTime[4]);
+                    savedTime[5] = newRewardedTime.Year;
+                    PlayerPrefs.SetInt("YearReward", savedTime[5]);
                     isAddTime = 1;
                     PlayerPrefs.SetInt("isAddTime", 1);
                 }
@@ -267,6 +274,10 @@ public class DayliReward : MonoBehaviour
             savedTime[2] = PlayerPrefs.GetInt("Second");
         if (PlayerPrefs.HasKey("DayReward"))
             savedTime[3] = PlayerPrefs.GetInt("DayReward");
+        if (PlayerPrefs.HasKey("MonthReward"))
+            savedTime[4] = PlayerPrefs.GetInt("MonthReward");
+        if (PlayerPrefs.HasKey("YearReward"))
+            savedTime[5] = PlayerPrefs.GetInt("YearReward");
         if (PlayerPrefs.HasKey("countReward"))
             countReward = PlayerPrefs.GetInt("countReward");
     }

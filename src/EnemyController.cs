@@ -89,6 +89,8 @@ public class EnemyController : MonoBehaviour
         rBody = GetComponent<Rigidbody2D>();
         PlayerObj = GameObject.FindGameObjectWithTag("Player");
         MainCollider = GetComponent<CapsuleCollider2D>();
+        // Rolled before StartWeapon reads it.
+        randomWeapon = UnityEngine.Random.Range(0, 3);
         // Tutorial stages 1 and 2 start unarmed. Stage 0 arms slot 1 only on tutorial steps 4 and
         // 8.
         if(GlobalData.TutorialStage >= 3)
@@ -115,9 +117,6 @@ public class EnemyController : MonoBehaviour
             }
         }
         GenerateNameAndFlag();
-        // Rolled after the start weapon was chosen. StartWeapon therefore always sees randomWeapon
-        // as 0 here, since Start runs once.
-        randomWeapon = UnityEngine.Random.Range(0, 3);
         SkinManager();
     }
     /// <summary>
@@ -190,8 +189,8 @@ public class EnemyController : MonoBehaviour
     }
     void StartWeapon()
     {
-        // The starting weapon depends on session time. Before 30 seconds only the randomWeapon
-        // roll of 2 arms slot 0, and all other rolls start unarmed. Between 30 and 100 seconds the
+        // The starting weapon depends on session time. Before 30 seconds a randomWeapon roll of 2
+        // arms slot 0, a roll of 1 slot 1, and 0 starts unarmed. Between 30 and 100 seconds the
         // bot gets slot 1. After 100 seconds it gets slot 2 with a weapon drawn from AllWeapons
         // 2..4. Exactly 30 or 100 seconds match no branch.
         if (gManager.SessionTime < 30)
@@ -203,7 +202,7 @@ public class EnemyController : MonoBehaviour
                 CurrentWeapon = Weapons[0].GetComponent<WeaponManager>();
                 ChangeWeapon(0);
             }
-            else if (randomWeapon == 2)
+            else if (randomWeapon == 1)
             {
                 Weapons[1] = AllWeapons[1];
                 Weapons[1].SetActive(true);
@@ -255,17 +254,17 @@ public class EnemyController : MonoBehaviour
             Armor -= _damage;
         }
         anim.Play("Damage");
-        // Death itself is guarded by isDeath. The kill count and missions, however, run on every
-        // lethal call, so a second hit on a dead bot would count again if it still reached Damage.
+        // Death is guarded by isDeath, and the kill count and missions are only run by the hit
+        // that kills, so a second hit on a dead bot does not count again.
         if (Health <= 0)
         {
-            Death(dir);
-            if(isPlayer)
+            if(isPlayer && !isDeath)
             {
                 gManager.CountKill++;
 
                 MissionChecker();
             }
+            Death(dir);
             Destroy(Instantiate(ParticleExtraBlood, pos, Quaternion.identity), 1f);
         }
         else
@@ -355,6 +354,7 @@ public class EnemyController : MonoBehaviour
     void TargetEnemyManager()
     {
         List<float> Dist = new List<float>();
+        List<GameObject> NearBots = new List<GameObject>();
         // A bot with no other bots in AllBots always targets the player.
         if (gManager.AllBots.Count > 1)
         {
@@ -365,14 +365,14 @@ public class EnemyController : MonoBehaviour
                     if (Vector2.Distance(transform.position, gManager.AllBots[i].transform.position) < 10)
                     {
                         Dist.Add(Vector2.Distance(transform.position, gManager.AllBots[i].transform.position));
+                        NearBots.Add(gManager.AllBots[i]);
                     }
                     if (Dist.Count > 1)
                     {
                         // With two or more nearby bot distances, picks the closer of that bot and
                         // the player. Dist holds only bots within 10 units and skips this bot, so
-                        // its indices are not AllBots indices. The bot is looked up in AllBots by
-                        // the Dist index.
-                        TargetEnemy = Vector2.Distance(transform.position, gManager.AllBots[Dist.IndexOf(Dist.Min())].transform.position) < Vector2.Distance(transform.position, PlayerObj.transform.position) ? gManager.AllBots[Dist.IndexOf(Dist.Min())] : PlayerObj;
+                        // the nearest is looked up in NearBots, which shares its indices.
+                        TargetEnemy = Vector2.Distance(transform.position, NearBots[Dist.IndexOf(Dist.Min())].transform.position) < Vector2.Distance(transform.position, PlayerObj.transform.position) ? NearBots[Dist.IndexOf(Dist.Min())] : PlayerObj;
                     }
                     else
                     {
@@ -601,8 +601,7 @@ public class EnemyController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Melee bots close in and attack at 0.8 units with a weapon or 0.7 without. Against a pistol
-    /// holder (enemy type 1), an armed melee bot starts attacking at 8 units. Ranged bots attack
+    /// Melee bots close in and attack at 0.8 units with a weapon or 0.7 without. Ranged bots attack
     /// within 15 units, close in beyond 15, and back off inside 10.
     /// </summary>
     void Ai_Manager()
@@ -650,7 +649,7 @@ public class EnemyController : MonoBehaviour
                             case 0:
                                 print("Attack");
                                 Approach(true);
-                                isAttack = CurrentWeapon != null ? Vector2.Distance(transform.position, TargetEnemy.transform.position) < 8 : Vector2.Distance(transform.position, TargetEnemy.transform.position) < 0.7f;
+                                isAttack = CurrentWeapon != null ? Vector2.Distance(transform.position, TargetEnemy.transform.position) < 0.8f : Vector2.Distance(transform.position, TargetEnemy.transform.position) < 0.7f;
                                 break;
                             case 1:
                                 isAttack = Vector2.Distance(transform.position, TargetEnemy.transform.position) < 15;

@@ -189,7 +189,9 @@ public class GameManager : MonoBehaviour
 
         if(GlobalData.TutorialStage >= 3)
         {
-            FalseDead();
+            // Once the round is over for the player, no one else dies.
+            if(!isPlayerDead)
+                FalseDead();
             WaveManager();
         }
         else if(GlobalData.TutorialStage == 0 && FindObjectOfType<TutorialManager>().step == 7)
@@ -228,15 +230,16 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // When the counter reaches 1 the player is the last one left. isWinner stops this from
-        // firing every frame and also sets the 80-coin base in the reward.
-        if(GeneralCountPlayers == 1 && !isWinner)
+        // When the counter reaches 1 the player is the last one left, unless the player is already
+        // dead. isWinner stops this from firing every frame and, set before the game over starts,
+        // also sets the 80-coin base in the reward.
+        if(GeneralCountPlayers == 1 && !isWinner && !isPlayerDead)
         {
+            isWinner = true;
             StartCoroutine(GameOverCorountine());
             GlobalData.MissionValue[4] = 1;
             PlayerPrefs.SetInt("MissionValue" + 4 , GlobalData.MissionValue[4]);
             print("Mission 4: " +GlobalData.MissionValue[4]);
-            isWinner = true;
 
         }
 
@@ -393,6 +396,7 @@ public class GameManager : MonoBehaviour
     {
         if(!isPlayerDead)
         {
+            isPlayerDead = true;
             InputPlayer.SetActive(false);
             AllButtonsUi.SetActive(false);
             // Title by final place: above 10 is a loss, 2 to 10 is top ten, 1 is a win.
@@ -453,7 +457,6 @@ public class GameManager : MonoBehaviour
 
             }
             GameOverWindow.SetActive(true);
-            isPlayerDead = true;
 
             for(int i = 0; i < AllBots.Count; i++)
             {

@@ -43,7 +43,7 @@ public static class GlobalData
     public static int LeadboardKills = 0;
     public static int isReadyShowLevelUp = 0;
     public static bool isLoading = false;
-    public static int NoADSPurchaser = 1;
+    public static int NoADSPurchaser = 0;
 
     //Missions
     public static int[] ActiveMission = new int[14];

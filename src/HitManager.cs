@@ -13,21 +13,13 @@ public class HitManager : MonoBehaviour
 
     public bool isPlayer = false;
 
-    Vector2 startPos;
-
-	void Start()
-    {
-        // Knockback side is judged from this spawn position, not the current one.
-        startPos = transform.position;
-    }
-
     private void OnTriggerEnter2D(Collider2D collision)
     {
         if (collision.CompareTag("Enemy"))
         {
-            // Target to the right of the start gives 1, otherwise -1, including when directly
-            // above.
-            float RandomPoint = startPos.x - collision.transform.position.x;
+            // Target to the right of the attacker, who holds this hitbox, gives 1, otherwise -1,
+            // including when directly above.
+            float RandomPoint = transform.parent.position.x - collision.transform.position.x;
             if (RandomPoint < 0)
             {
                 RandomPoint = 1;
@@ -43,7 +35,7 @@ public class HitManager : MonoBehaviour
         }
         else if(collision.CompareTag("Player"))
         {
-            float RandomPoint = startPos.x - collision.transform.position.x;
+            float RandomPoint = transform.parent.position.x - collision.transform.position.x;
 
             if (RandomPoint < 0)
             {

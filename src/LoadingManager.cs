@@ -120,6 +120,8 @@ public class LoadingManager : MonoBehaviour
         // Lets the close animation cover the screen before the scene reloads.
         yield return new WaitForSeconds(.4f);
 
+        // The reloaded scene is a first load again, so it runs the network check once more.
+        GlobalData.isFirstGame = true;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 }

@@ -86,6 +86,8 @@ public class Main : MonoBehaviour
             StartCoroutine(StartLogoCorountine());
         }
         FlagImageMain.sprite = AllFalgSprite.Find(x => x.name == GlobalData.nameFlag);
+        // The saved flag stays unless another is picked before the form is saved.
+        numberFlag = GlobalData.nameFlag;
         NicknameMain.text = GlobalData.Nickname;
         LevelMain.text = GlobalData.LevelPlayer.ToString();
         ExpBar.fillAmount = GlobalData.ExpPlayer;
@@ -309,6 +311,8 @@ public class Main : MonoBehaviour
 
     public void NoADSPurchase()
     {
+        GlobalData.NoADSPurchaser = 1;
+        PlayerPrefs.SetInt("NoADSPurchaser", GlobalData.NoADSPurchaser);
         for (int i = 0; i < NoADSButtons.Length; i++)
         {
             NoADSButtons[i].SetActive(false);
@@ -475,7 +479,8 @@ public class Main : MonoBehaviour
         StartCoroutine(StartMainCorountine());
 
         //Tutorial
-        FindObjectOfType<TutorialManager>().ShowMessage("That's fine! Now you are fully instructed and ready for a real battle. Do not forget to come more often and raise your combat skills, see you on the battlefield!", 1);
+        if (GlobalData.TutorialStage == 0)
+            FindObjectOfType<TutorialManager>().ShowMessage("That's fine! Now you are fully instructed and ready for a real battle. Do not forget to come more often and raise your combat skills, see you on the battlefield!", 1);
     }
 
     public void OpenSelectedFlagWindow(bool open)

@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The opened-chest panel. On opening it deals chest numberChest's prizes on its cards, coins on
-/// even cards and gems on odd ones, more for a higher chest number. The video card stays closed
-/// until a rewarded video has been watched for it.
+/// The opened-chest panel. Each chest opened deals chest numberChest's prizes on its cards once,
+/// coins on even cards and gems on odd ones, more for a higher chest number. The video card stays
+/// closed until a rewarded video has been watched for it.
 /// </summary>
 public class PlaceOfChestManager : MonoBehaviour
 {
@@ -13,7 +13,10 @@ public class PlaceOfChestManager : MonoBehaviour
     public Text[] CardsText;
     public Text VideoCardText;
 
-    private void OnEnable()
+    /// <summary>
+    /// Called by Case_Manager when it opens a chest.
+    /// </summary>
+    public void DealPrizes()
     {
         VideoCardText.gameObject.SetActive(false);
         for (int i = 0; i < CardsText.Length; i++)

@@ -92,7 +92,7 @@ public class TravelTrigger : MonoBehaviour
                         {
                             case 0:
                                 //проверка здания зоны и далее проверка указнного target объекта на месте
-                                if (FindObjectOfType<TutorialManager>().step == 3 && player.GetComponent<PlayerController>().CurrentWeapon != null && player.GetComponent<PlayerController>().KitCount>0)
+                                if (FindObjectOfType<TutorialManager>().step > 3 || FindObjectOfType<TutorialManager>().step == 3 && player.GetComponent<PlayerController>().CurrentWeapon != null && player.GetComponent<PlayerController>().KitCount>0)
                                 {
                                     isTrigger = true;
                                     isButtonActive = true;//передаем в зону переменную: какой передать statement кнопке

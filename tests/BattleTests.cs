@@ -113,38 +113,76 @@ public class BattleTests
         Assert.Equal(players - 1, Manager.GeneralCountPlayers);
         Assert.Contains(Manager.AllWeapons, w => w.name == "Pistol");
         Assert.True(Play.Shown("DeadInfo"));
-        play.Wait(6);
+        Assert.False(bot.CurrentWeapon.gameObject.activeInHierarchy);
+        play.Wait(0.6f);
+        float health = Player.Health;
+        play.Wait(2);
+        Assert.Equal(health, Player.Health);
+        play.Wait(4);
         Assert.False(bot);
     }
 
     [Fact]
-    public void Hits_BulletsPelletsAndMeleeDamageWithAKnockBackSide()
+    public void Bots_StartArmed_CloseInWithABatOnAGunman_AndTargetTheNearestBot()
     {
         using var play = new Play(Play.Veteran());
         play.ToBattle();
+        Drop(3, X(Player));
+        play.Wait(0.1f);
+        // This seed rolls a bat for the next bot's start, and a crouch that stops it where its
+        // attack starts.
+        UnityEngine.Random.InitState(3);
+        var batBot = SpawnBot(X(Player) - 5);
+        play.Wait(3);
+        Assert.Equal(1, Player.numberTypeWeapon);
+        Assert.Equal("Bat", batBot.CurrentWeapon.name);
+        Assert.True(Player.Health < 100);
+        batBot.Damage(500, 1, Vector2.zero, false);
+
+        UnityEngine.Random.InitState(1);
+        for (int i = 0; i < 6; i++) Manager.SpawnBot(Manager.LevelIsCurrent.transform, 1);
+        var bots = Manager.AllBots.Select(b => b.GetComponent<EnemyController>()).ToList();
+        float[] xs = { -20, -18, -15, 20, 25, 30 };
+        for (int i = 0; i < bots.Count; i++) bots[i].transform.parent.position = new Vector2(X(Player) + xs[i], 0);
+        play.Wait(0.05f);
+        var armed = bots.Select(b => b.CurrentWeapon == null ? "fists" : b.CurrentWeapon.name).ToList();
+        Assert.Contains("Pistol", armed);
+        Assert.Same(bots[1].gameObject, bots[0].Target);
+    }
+
+    [Fact]
+    public void Hits_MeleeThrowsTheBotAwayFromTheAttacker_AndShotgunPelletsCountAKillOnce()
+    {
+        using var play = new Play(Play.Veteran());
+        play.ToBattle();
+        play.Do("touch MoveJoystick 150 0");
+        play.Wait(1);
+        play.Do("release MoveJoystick");
         var bot = SpawnBot(X(Player) - 1);
         play.Wait(0.05f);
         bot.enabled = false;
+        bot.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         play.Do("touch AttackJoystick -150 0");
         play.Wait(0.2f);
         play.Do("release AttackJoystick");
         Assert.InRange(bot.Health, 80.5f, 90);
-
-        bot.transform.parent.position = new Vector2(X(Player) - 5, 0);
-        Drop(6, X(Player));
-        play.Wait(0.1f);
-        float before = bot.Health;
+        bot.Health = 5;
+        play.Wait(0.5f);
         play.Do("touch AttackJoystick -150 0");
         play.Wait(0.2f);
         play.Do("release AttackJoystick");
-        Assert.True(bot.Health < before);
-        Assert.Equal(1, Player.CurrentWeapon.AmmoCaseCount);
+        Assert.False(bot.Body.activeSelf);
+        Assert.True(bot.PhisicsBody.GetComponent<DeadScript>().rBody.velocity.x < 0);
 
-        var bullet = Object.Instantiate(bot.Bullet, new Vector3(X(Player) - 2, -0.2f), Quaternion.identity).GetComponent<BulletManager>();
-        bullet.Damage = 7;
-        bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(30, 0);
+        var shotgunBot = SpawnBot(X(Player) - 5);
+        Drop(6, X(Player));
+        play.Wait(0.05f);
+        shotgunBot.enabled = false;
+        shotgunBot.Health = 15;
+        play.Do("touch AttackJoystick -150 0");
         play.Wait(0.2f);
-        Assert.Equal(93, Player.Health);
-        Assert.False(bullet);
+        play.Do("release AttackJoystick");
+        Assert.True(shotgunBot.Health <= 0);
+        Assert.Equal(2, Manager.CountKill);
     }
 }

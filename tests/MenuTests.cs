@@ -10,7 +10,7 @@ public class MenuTests
     static string Text(string name) => Play.Obj(name).GetComponent<Text>().text;
 
     [Fact]
-    public void Launch_ShowsLogoThenLoadingThenMenuWithWelcome_AndOnlyOnTheFirstStart()
+    public void Launch_ShowsLogoThenLoadingThenMenuWithWelcome_RestartChecksAgain_AndOnlyTheFirstStartWelcomes()
     {
         using var play = new Play(("Nickname", "Zed"));
         play.Wait(2.5f);
@@ -19,24 +19,27 @@ public class MenuTests
         play.Wait(1.5f);
         Assert.True(Play.Shown("CheckInternetWindow"));
         Assert.True(Play.Obj("LoadBar").GetComponent<Image>().fillAmount > 0);
-        play.Wait(2);
+        Main before = Play.Get<Main>();
+        play.Do("tap LoadingManager.RestartButton");
+        play.Wait(0.5f);
+        Assert.NotSame(before, Play.Get<Main>());
+        Assert.False(Play.Shown("MainWindow"));
+        play.Wait(3.5f);
+        Assert.True(Play.Shown("CheckInternetWindow"));
+        play.Wait(2.5f);
         Assert.True(Play.Shown("MainWindow"));
         Assert.Equal("Zed", Text("Nickname"));
         Assert.StartsWith("Welcome to the battle Royale", Text("TutorialText"));
         Assert.Equal(0, PlayerPrefs.GetInt("isFirstStart", 1));
 
         play.Launch();
-        play.Wait(3.5f);
-        Main before = Play.Get<Main>();
-        play.Do("tap LoadingManager.RestartButton");
-        play.Wait(0.5f);
-        Assert.NotSame(before, Play.Get<Main>());
+        play.Wait(6.5f);
         Assert.True(Play.Shown("MainWindow"));
         Assert.False(Play.Shown("TutorialWindow"));
     }
 
     [Fact]
-    public void Profile_RefusesAnEmptyNickname_AndSavesNicknameAndFlag()
+    public void Profile_RefusesAnEmptyNickname_SavesNicknameAndFlag_AndKeepsTheFlagWhenOnlyTheNameChanges()
     {
         using var play = new Play(Play.Veteran());
         play.Wait(6);
@@ -52,7 +55,7 @@ public class MenuTests
         play.Wait(1);
         play.Do("type NameInput Alice", "tap Main.StartMain");
         play.Wait(2);
-        play.Do("tap TutorialManager.CloseTutorial");
+        Assert.False(Play.Shown("TutorialWindow"));
         Assert.True(Play.Shown("MainWindow"));
         Assert.Equal("Alice", Text("Nickname"));
         Assert.Equal("de", Play.Obj("Flag").GetComponent<Image>().sprite.name);
@@ -63,6 +66,15 @@ public class MenuTests
         var setting = Play.Get<Setting_Main_Manager>();
         Assert.Equal("Alice", setting.NickName.text);
         Assert.Equal("de", setting.FlagImage.sprite.name);
+
+        play.Launch();
+        play.Wait(6);
+        play.Do("tap Main.OpenEditorCharaters setting_screen");
+        play.Wait(1);
+        play.Do("type NameInput Bob", "tap Main.StartMain");
+        play.Wait(1);
+        Assert.Equal("Bob", PlayerPrefs.GetString("Nickname"));
+        Assert.Equal("de", PlayerPrefs.GetString("NumberFlag"));
     }
 
     [Fact]
@@ -138,32 +150,40 @@ public class MenuTests
         var board = Play.Get<Leaderboard_manager>();
         Assert.Equal("5", board.Player.transform.GetChild(1).GetComponent<Text>().text);
         Assert.Equal("Zed", board.AllOtherPlayers[5].transform.GetChild(2).GetComponent<Text>().text);
-        Assert.Equal("Row0", Play.Obj("Rows").transform.GetChild(0).name);
+        var rows = Play.Obj("Rows").transform.Cast<Transform>().Select(row => int.Parse(row.GetChild(4).GetComponent<Text>().text)).ToList();
+        Assert.Equal(rows.OrderByDescending(kills => kills), rows);
     }
 
     [Fact]
-    public void DailyReward_AdvancesFromOneLaunchToTheNext_AndRestartsAfterAMissedDay()
+    public void DailyReward_AdvancesFromOneLaunchToTheNext_AndAMissedDayOrAnOldRunStartsAFreshRun()
     {
         var yesterday = DateTime.Now.AddDays(-1);
-        using var play = new Play(Play.Veteran(("Day", yesterday.Day), ("Month", yesterday.Month), ("Year", yesterday.Year)));
+        using var play = new Play(Play.Veteran(("Day", yesterday.Day), ("Month", yesterday.Month), ("Year", yesterday.Year), ("ChestCount0", 0)));
         play.Wait(6);
         Assert.True(Play.Shown("DailyRewardWindow"));
         Assert.True(Play.Obj("Day2").transform.GetChild(3).gameObject.activeSelf);
         Assert.Equal(Color.gray, Play.Obj("Day1").GetComponent<Image>().color);
+        Assert.False(Play.Shown("NewRewardMark"));
         play.Do("tap DayliReward.GetReward");
         play.Wait(1);
         Assert.False(Play.Shown("DailyRewardWindow"));
-        Assert.Equal(3, PlayerPrefs.GetInt("ChestCount0"));
+        Assert.Equal(2, PlayerPrefs.GetInt("ChestCount0"));
         Assert.Equal(1, PlayerPrefs.GetInt("OpenedDays1"));
+        Assert.True(Play.Shown("NewRewardMark"));
 
-        var before = DateTime.Now.AddDays(-3);
-        PlayerPrefs.SetInt("Day", before.Day);
-        PlayerPrefs.SetInt("Month", before.Month);
-        PlayerPrefs.SetInt("Year", before.Year);
-        play.Launch();
-        play.Wait(6);
-        Assert.False(Play.Shown("DailyRewardWindow"));
-        Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("Day"));
+        foreach (int daysAgo in new[] { 3, 9 })
+        {
+            var start = DateTime.Now.AddDays(-daysAgo);
+            PlayerPrefs.SetInt("Day", start.Day);
+            PlayerPrefs.SetInt("Month", start.Month);
+            PlayerPrefs.SetInt("Year", start.Year);
+            play.Launch();
+            play.Wait(6);
+            Assert.True(Play.Shown("DailyRewardWindow"));
+            Assert.True(Play.Obj("Day1").transform.GetChild(3).gameObject.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("OpenedDays0"));
+            Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("Day"));
+        }
     }
 
     [Fact]
@@ -175,8 +195,15 @@ public class MenuTests
         play.Do("tap DayliReward.OpenVideoReward");
         Assert.False(Play.Shown("RewardedVideoWindow"));
 
-        PlayerPrefs.SetInt("isWaitRewarded", 1);
+        // The 5-minute wait ended two hours after this time a month ago.
+        var deadline = DateTime.Now.AddMonths(-1).AddHours(2);
         PlayerPrefs.SetInt("countReward", 1);
+        PlayerPrefs.SetInt("Hour", deadline.Hour);
+        PlayerPrefs.SetInt("Minute", deadline.Minute);
+        PlayerPrefs.SetInt("Second", deadline.Second);
+        PlayerPrefs.SetInt("DayReward", deadline.Day);
+        PlayerPrefs.SetInt("MonthReward", deadline.Month);
+        PlayerPrefs.SetInt("YearReward", deadline.Year);
         play.Launch();
         play.Wait(6);
         Assert.Equal("Get Rewarded", Text("Time"));
@@ -188,11 +215,11 @@ public class MenuTests
         play.Wait(1.5f);
         Assert.False(Play.Shown("RewardedWindow"));
         Assert.Equal(2, PlayerPrefs.GetInt("ChestCount0"));
-        Assert.Matches("^0:0[45]:[0-5][0-9]$", Text("Time"));
+        Assert.Matches("^0:29:[0-5][0-9]$", Text("Time"));
     }
 
     [Fact]
-    public void Chests_OpenOneForPrizesThatLast_AndTheVideoCardAfterAVideo()
+    public void Chests_OpenOneForPrizesPaidOnce_AndTheVideoCardAfterAVideo()
     {
         using var play = new Play(Play.Veteran(("Coin", 0), ("Diamond", 0), ("ChestCount2", 1)));
         play.Wait(6);
@@ -209,6 +236,13 @@ public class MenuTests
         int coin = PlayerPrefs.GetInt("Coin"), gems = PlayerPrefs.GetInt("Diamond");
         Assert.InRange(coin, 2 * 60, 2 * 147);
         Assert.InRange(gems, 2 * 3, 2 * 9);
+        play.Do("tap Main.OpenRewardChest false");
+        play.Wait(1);
+        play.Do("tap Main.OpenRewardChest true");
+        play.Wait(1);
+        Assert.True(Play.Shown("OpenedChestPanel"));
+        Assert.Equal(coin, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(gems, PlayerPrefs.GetInt("Diamond"));
         Assert.False(Play.Shown("Prize"));
         play.Do("tap Admob_Runner.ShowRewardedVideo VideoCard");
         play.Wait(0.1f);
@@ -274,30 +308,34 @@ public class MenuTests
     }
 
     [Fact]
-    public void Ads_BannerAndInterstitialOnlyWithoutNoAds_AndThePurchaseHidesItsButtons()
+    public void Ads_ForANewPlayerUntilNoAdsIsBought_AndEachRewardedVideoRewardsOnce()
     {
-        using var play = new Play(Play.Veteran(("NoADSPurchaser", 0)));
-        play.Wait(6);
-        Assert.True(Play.Shown("NoAdsButton"));
-        play.Do("tap Main.NoADSPurchase");
-        Assert.False(Play.Shown("NoAdsButton"));
+        using var play = new Play(Play.Veteran());
         play.ToBattle();
         Assert.True(Play.Shown("ImageADS"));
-        int shown = GoogleMobileAds.Api.InterstitialAd.ShownCount;
-        Play.Get<PlayerController>().Damage(500, 1, Vector2.zero);
+        play.Do("tap GameManager.Buttons Main");
         play.Wait(1);
-        Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.ShownCount);
-        Assert.False(Play.Shown("ImageADS"));
+        Assert.True(Play.Shown("NoAdsButton"));
+        // Only this call stands in for the store's, as there is no billing code.
+        Play.Get<Main>().NoADSPurchase();
+        Assert.False(Play.Shown("NoAdsButton"));
 
-        PlayerPrefs.SetInt("NoADSPurchaser", 1);
         play.Launch();
         play.Wait(6);
         Assert.False(Play.Shown("NoAdsButton"));
         play.ToBattle();
         Assert.False(Play.Shown("ImageADS"));
-        Play.Get<PlayerController>().Damage(500, 1, Vector2.zero);
-        play.Wait(1);
-        Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.ShownCount);
+        var log = new System.IO.StringWriter();
+        var error = Console.Error;
+        Console.SetError(log);
+        for (int i = 0; i < 2; i++)
+        {
+            log.GetStringBuilder().Clear();
+            play.Do("tap GameManager.Buttons Reward");
+            play.Wait(0.1f);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "VIDEO REWARD"));
+        }
+        Console.SetError(error);
     }
 
     [Fact]

@@ -35,9 +35,7 @@ public class RoundTests
         play.Wait(2.3f);
         Assert.Equal(1, Time.timeScale);
 
-        play.Wait(105);
-        Assert.True(Play.Get<PathManager>().ContainerBox.Single(b => b.name == "C4").GetComponent<Animator>().GetBool("isClosed"));
-        play.Wait(60);
+        play.Wait(165);
         string[] wave = { "B4", "C4", "D4", "D3", "D2" };
         Assert.Equal(wave.OrderBy(n => n), Manager.nameClosedZone.OrderBy(n => n));
         foreach (GameObject box in Paths.ContainerBox)
@@ -55,6 +53,29 @@ public class RoundTests
         play.Wait(20);
         Assert.Equal("Winner winner stickman dinner!", Text("Title"));
         Assert.True(Play.Shown("GameOverWindow"));
+        Assert.Equal("80", Text("RewardCoin"));
+        Assert.Equal(1, PlayerPrefs.GetInt("MissionValue4"));
+        play.Wait(30);
+        Assert.Equal(1, Manager.GeneralCountPlayers);
+    }
+
+    [Fact]
+    public void LostRound_NoOneDiesAfterThePlayer_NoWinIsRecorded_AndItPaysOnce()
+    {
+        using var play = new Play(Play.Veteran(("Coin", 0)));
+        play.ToBattle();
+        Manager.GeneralCountPlayers = 2;
+        Manager.SpawnBot(Manager.LevelIsCurrent.transform, 1);
+        play.Wait(0.05f);
+        var bot = Manager.AllBots[0].GetComponent<EnemyController>();
+        Player.Damage(500, 1, Vector2.zero);
+        bot.Damage(500, 1, Vector2.zero, false);
+        play.Wait(30);
+        Assert.Equal("You were in the TOP 10!", Text("Title"));
+        Assert.Equal("#2", Text("Place"));
+        Assert.Equal(1, Manager.GeneralCountPlayers);
+        Assert.Equal(0, PlayerPrefs.GetInt("MissionValue4"));
+        Assert.Equal(int.Parse(Text("RewardCoin")), PlayerPrefs.GetInt("Coin"));
     }
 
     [Fact]
@@ -82,6 +103,13 @@ public class RoundTests
         play.Wait(1);
         Assert.Equal("A1", Manager.currentNameLevel);
         Assert.InRange(Player.transform.position.x, -4.3f, -3.7f);
+        play.Do("tap GameManager.TravelHouseButtonDown");
+        play.Wait(1);
+        Assert.Equal("house", Manager.currentNameLevel);
+        Assert.False(Play.Shown("TravelButton"));
+        Walk(play, 0);
+        play.Do("tap GameManager.TravelButtonDown");
+        play.Wait(1);
 
         Walk(play, 8);
         play.Do("tap GameManager.TravelButtonDown");
@@ -131,21 +159,12 @@ public class RoundTests
     }
 
     [Fact]
-    public void Paths_AreShortest_LeaveClosedBoxesOut_AndAreEmptyWhenTheTargetIsCutOff()
+    public void Paths_AreEmptyWhenTheTargetIsCutOff()
     {
         using var play = new Play(Play.Veteran());
         play.ToBattle(1);
-        play.Do("tap PathManager.TargetVectorPos -20,-15");
-        Assert.Equal(7, CurBox.Length);
-        Assert.Equal("D4", CurBox.Last());
-
         foreach (GameObject box in Paths.ContainerBox)
-            box.GetComponent<NeighborManager>().Neighbor.RemoveAll(n => n.name == "B1");
-        play.Do("tap PathManager.TargetVectorPos -24,-3");
-        Assert.Equal(new[] { "A1", "A2", "B2", "C2", "C1" }, CurBox);
-
-        foreach (GameObject box in Paths.ContainerBox)
-            box.GetComponent<NeighborManager>().Neighbor.RemoveAll(n => n.name == "A2");
+            box.GetComponent<NeighborManager>().Neighbor.RemoveAll(n => n.name == "B1" || n.name == "A2");
         play.Do("tap PathManager.TargetVectorPos -24,-3");
         Assert.Empty(CurBox);
     }

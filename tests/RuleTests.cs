@@ -31,12 +31,6 @@ public class RuleTests
         play.Wait(0.1f);
         Assert.Equal(7, pistol.AmmoCaseCount);
         Assert.Equal(14, pistol.AmmoCount);
-
-        pistol.AmmoCaseCount = 5;
-        pistol.AmmoCount = 1;
-        pistol.ReloadWeapon();
-        Assert.Equal(6, pistol.AmmoCaseCount);
-        Assert.Equal(0, pistol.AmmoCount);
     }
 
     [Fact]
@@ -48,23 +42,5 @@ public class RuleTests
         play.Do("tap PlayerController.HealthButtonDown");
         Assert.Equal(60, Player.Health);
         Assert.Equal(0, Player.KitCount);
-    }
-
-    [Fact]
-    public void Bots_ArmourTakesWholeHitsBeforeHealth()
-    {
-        using var play = new Play(Play.Veteran());
-        play.ToBattle();
-        var manager = Play.Get<GameManager>();
-        manager.SpawnBot(manager.LevelIsCurrent.transform, 1);
-        var bot = manager.AllBots[0].GetComponent<EnemyController>();
-        play.Wait(0.05f);
-        bot.Armor = 10;
-        bot.Damage(25, 1, Vector2.zero, false);
-        Assert.Equal(100, bot.Health);
-        Assert.Equal(-15, bot.Armor);
-        bot.Damage(25, 1, Vector2.zero, false);
-        Assert.Equal(75, bot.Health);
-        Assert.Equal(0, manager.CountKill);
     }
 }

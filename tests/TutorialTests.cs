@@ -68,6 +68,14 @@ public class TutorialTests
         Close(play, "Much better");
         Close(play, "I marked the next point");
         Assert.Equal(7, Tutorial.step);
+        Hold(play, "MoveJoystick", -4, () => Near(-4));
+        play.Do("tap GameManager.TravelHouseButtonDown");
+        play.Wait(1);
+        Hold(play, "MoveJoystick", 0, () => Near(0));
+        Assert.True(Play.Shown("TravelButton"));
+        play.Do("tap GameManager.TravelButtonDown");
+        play.Wait(1);
+        Assert.Equal("A1", Play.Get<GameManager>().currentNameLevel);
 
         Hold(play, "MoveJoystick", 25, () => Tutorial.step == 8);
         Assert.Equal("B1", Play.Get<GameManager>().currentNameLevel);
@@ -82,6 +90,10 @@ public class TutorialTests
         play.Wait(1);
         Assert.True(Play.Shown("GameOverWindow"));
         Assert.Equal(1, PlayerPrefs.GetInt("Tutorial_step"));
+        int coins = GlobalData.Coin;
+        play.Do("tap GameManager.Buttons Reward");
+        play.Wait(0.1f);
+        Assert.True(GlobalData.Coin > coins);
 
         play.Do("tap GameManager.Buttons Main");
         play.Wait(1);

@@ -26,7 +26,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize(320, 50);
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class BannerView
     {
@@ -45,13 +45,10 @@ namespace GoogleMobileAds.Api
     {
         bool loaded;
 
-        /// <summary>How many interstitials have been shown in this run.</summary>
-        public static int ShownCount { get; private set; }
-
         public InterstitialAd(string adUnitId) { }
         public void LoadAd(AdRequest request) { loaded = true; }
         public bool IsLoaded() => loaded;
-        public void Show() { if (loaded) { loaded = false; ShownCount++; } }
+        public void Show() { loaded = false; }
     }
 
     public class Reward : EventArgs { }

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static int height = 1080;
     }
 
-    public enum KeyCode { None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Space, Escape, Return }
+    public enum KeyCode { D }
 
     public static class Input
     {
@@ -100,11 +100,11 @@ namespace UnityEngine
             .Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
     }
 
+    /// <summary>Plays no clip: a state sends its clip events, and parameters are taken and not kept.</summary>
     public class Animator : Behaviour
     {
         /// <summary>Clip events by state: the methods that playing the state sends to this object.</summary>
         public Dictionary<string, string[]> events = new Dictionary<string, string[]>();
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void Play(string stateName)
         {
@@ -112,10 +112,9 @@ namespace UnityEngine
                 foreach (string method in methods) gameObject.SendMessage(method);
         }
 
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetInteger(string name, int value) { }
     }
 
     public class SpriteRenderer : Component

@@ -92,8 +92,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Engine components keep all their state; scripts keep their public and [SerializeField]
-        /// fields, as Unity serializes them. References into the copied tree point to the copies.
+        /// Engine components keep all their state; scripts keep their public fields, as Unity
+        /// serializes them. References into the copied tree point to the copies.
         /// </summary>
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
@@ -102,8 +102,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = engine ? f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(NonSerializedAttribute))
-                        : (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly;
+                    bool serialized = engine ? f.DeclaringType.Assembly == typeof(Object).Assembly : f.IsPublic && !f.IsInitOnly;
                     if (serialized) f.SetValue(to, MapValue(f.GetValue(from), map));
                 }
             }
@@ -262,10 +261,9 @@ namespace UnityEngine
         internal bool done;
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
 }

@@ -1,12 +1,12 @@
 // Stand-in for Unity's 2D physics, plain: bodies move by their velocity, fall under gravity onto the
 // top of solid colliders that have no body (the ground), and trigger messages go to the scripts of
-// both objects while their boxes overlap.
+// both objects while their boxes overlap, and an exit when they part or one is switched off.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Static }
 
     public class Rigidbody2D : Component
     {
@@ -25,11 +25,8 @@ namespace UnityEngine
         internal void Move(float dt)
         {
             if (bodyType == RigidbodyType2D.Static) { force = Vector2.zero; return; }
-            if (bodyType == RigidbodyType2D.Dynamic)
-            {
-                velocity += force / mass * dt;
-                velocity.y += Physics2D.gravity * gravityScale * dt;
-            }
+            velocity += force / mass * dt;
+            velocity.y += Physics2D.gravity * gravityScale * dt;
             force = Vector2.zero;
             transform.position = transform.position + (Vector3)(velocity * dt);
         }
@@ -144,10 +141,12 @@ namespace UnityEngine
             touching.AddRange(now);
         }
 
+        /// <summary>An exit reaches both sides, also one whose collider or object was just switched off, as Unity's does.</summary>
         static void Send((Collider2D a, Collider2D b) pair, string message)
         {
-            if (pair.a && pair.a.gameObject.activeInHierarchy && pair.b) pair.a.gameObject.SendMessage(message, pair.b);
-            if (pair.b && pair.b.gameObject.activeInHierarchy && pair.a) pair.b.gameObject.SendMessage(message, pair.a);
+            bool exit = message == "OnTriggerExit2D";
+            if (pair.a && (exit || pair.a.gameObject.activeInHierarchy) && pair.b) pair.a.gameObject.SendMessage(message, pair.b);
+            if (pair.b && (exit || pair.b.gameObject.activeInHierarchy) && pair.a) pair.b.gameObject.SendMessage(message, pair.a);
         }
     }
 }
