@@ -225,7 +225,7 @@ namespace UnityEngine
         /// <summary>OnDestroy for a script that was awoken, then the component is gone.</summary>
         static void Forget(Component c)
         {
-            if (c is MonoBehaviour awoken && awoken.awoken && !c.destroyed) Call(awoken, "OnDestroy", null);
+            if (c is MonoBehaviour script && script.awoken && !c.destroyed) Call(script, "OnDestroy", null);
             c.destroyed = true;
             if (c is MonoBehaviour b) { behaviours.Remove(b); coroutines.RemoveAll(x => x.owner == b); }
             if (c is Collider2D col) colliders.Remove(col);
