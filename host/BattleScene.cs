@@ -173,6 +173,9 @@ public static partial class Scenes
         return zone;
     }
 
+    /// <summary>Where a level ends at the map's edge: a solid wall past its border zone.</summary>
+    static void Wall(Transform level, float x) => Node("Wall", level, x, 3).AddComponent<BoxCollider2D>().size = new Vector2(2, 10);
+
     static GameObject Ground(Transform parent, float width)
     {
         var ground = Node("Ground", parent, 0, -3);
@@ -182,8 +185,8 @@ public static partial class Scenes
 
     /// <summary>
     /// A level: child 0 ends in the loot points; edge zones (offset -1 and 1) lead to the boxes left
-    /// and right, or only border the camera at the map's edge; door zones lead to the boxes above
-    /// and below; a house zone is named by its house's index in AllHouses.
+    /// and right, or only border the camera at the map's edge, where a wall stands; door zones lead
+    /// to the boxes above and below; a house zone is named by its house's index in AllHouses.
     /// </summary>
     static GameObject Level(string name, Transform world, string left, string right, string[] doors, int house)
     {
@@ -193,6 +196,8 @@ public static partial class Scenes
         Node("Point1", points.transform, 10, -1.5f);
         Zone(left ?? "Border", level.transform, -20, -1, left != null);
         Zone(right ?? "Border", level.transform, 20, 1, right != null);
+        if (left == null) Wall(level.transform, -22);
+        if (right == null) Wall(level.transform, 22);
         for (int i = 0; i < doors.Length; i++)
             if (doors[i] != null) Zone(doors[i], level.transform, i == 0 ? -8 : 8, 0, true);
         if (house >= 0) Zone(house.ToString(), level.transform, -4, 0, true).tag = "Travel house trigger";
@@ -257,6 +262,7 @@ public static partial class Scenes
             Kit(house.transform, -1, -1.5f);
             manager.AllHouses.Add(house);
             tutorial.OtherObj = new GameObject[10];
+            tutorial.OtherObj[3] = Node("ExitHint", house.transform, 3, 1, false);
             tutorial.OtherObj[0] = start.transform.Find("0").gameObject;
             tutorial.OtherObj[2] = Bot(start.transform, "Enemy", 10, false, battle);
             tutorial.OtherObj[8] = Bot(next.transform, "EnemyShotgun", 12, false, battle);
@@ -368,7 +374,6 @@ public static partial class Scenes
             tutorial.TutorialObj = Ui("TutorialWindow", root, 0, 0, false);
             tutorial.TutorialText = Label("TutorialText", tutorial.TutorialObj.transform);
             tutorial.OtherObj[1] = Ui("MapHint", map.transform, 0, 0, false);
-            tutorial.OtherObj[3] = Ui("ExitHint", root, 0, 0, false);
             tutorial.OtherObj[5] = controller.ButtonHealth;
             tutorial.OtherObj[6] = Ui("HealHint", heal.transform);
             // A point on the map, in box B1: the tutorial's next target.

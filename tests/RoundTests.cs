@@ -90,6 +90,10 @@ public class RoundTests
         var camera = Play.Get<CameraManager>().transform;
         play.Wait(1);
         Assert.InRange(camera.position.x, -20 + 16f / 9 * 5 - 0.5f, -20 + 16f / 9 * 5 + 0.5f);
+        // The map's edge stops the player as a wall does, and lets the player walk back.
+        Walk(play, -30);
+        Assert.Equal(-20.75f, Player.transform.position.x, 1);
+        Assert.Equal(-0.5f, Player.transform.position.y, 1);
 
         Walk(play, -4);
         Assert.True(Play.Shown("TravelButtonHouse"));

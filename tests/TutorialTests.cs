@@ -48,9 +48,11 @@ public class TutorialTests
         Hold(play, "MoveJoystick", 0, () => Near(0));
         Assert.Equal("Pistol", Player.CurrentWeapon.name);
         Assert.Equal(1, Player.KitCount);
+        Assert.True(Play.Shown("ExitHint"));
         Assert.True(Play.Shown("TravelButton"));
         play.Do("tap GameManager.TravelButtonDown");
         Close(play, "Kill him");
+        Assert.False(Play.Shown("ExitHint"));
 
         Hold(play, "AttackJoystick", 10, () => Play.Shown("TutorialWindow") || Player.CurrentWeapon.AmmoCaseCount == 0);
         for (int i = 0; i < 5 && Tutorial.step == 4; i++)

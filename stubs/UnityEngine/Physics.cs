@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics, plain: bodies move by their velocity, fall under gravity onto the
-// top of solid colliders that have no body (the ground), and trigger messages go to the scripts of
-// both objects while their boxes overlap, and an exit when they part or one is switched off.
+// top of solid colliders that have no body (the ground) and stop against their sides (walls), and
+// trigger messages go to the scripts of both objects while their boxes overlap, and an exit when
+// they part or one is switched off.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -120,6 +121,15 @@ namespace UnityEngine
                         {
                             body.transform.position = body.transform.position + new Vector3(0, top - bottom, 0);
                             if (body.velocity.y < 0) body.velocity.y = 0;
+                        }
+                        else if (!c.isTrigger && c.Overlaps(g))
+                        {
+                            // Against a side, as at a wall: back out that side when it is the shallower way out.
+                            float side = c.center.x < g.center.x ? -1 : 1;
+                            float depth = c.half.x + g.half.x - System.Math.Abs(c.center.x - g.center.x);
+                            if (depth >= top - bottom) continue;
+                            body.transform.position = body.transform.position + new Vector3(side * depth, 0, 0);
+                            if (body.velocity.x * side < 0) body.velocity.x = 0;
                         }
                     }
             }
