@@ -133,7 +133,9 @@ public class Admob_Runner : MonoBehaviour
             {
                 interstitial.Show();
             }
-            // A fresh interstitial is requested after every call, whether or not one was shown.
+            // A fresh interstitial is requested after every call, whether or not one was shown, and
+            // the old one is destroyed first.
+            interstitial.Destroy();
             RequestInterstitial();
         }
     }

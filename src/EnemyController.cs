@@ -755,9 +755,9 @@ public class EnemyController : MonoBehaviour
         else
         {
             OnlySit = true;
-            // Random.Range with ints excludes the upper bound, so this rolls 0 or 1. SitAndJump
+            // Random.Range with ints excludes the upper bound, so this rolls 0 to 2. SitAndJump
             // only reacts to 1 (crouch) and 2 (jump).
-            typeMoved = UnityEngine.Random.Range(0, 2);
+            typeMoved = UnityEngine.Random.Range(0, 3);
             if(CurrentWeapon != null)
             {
                 if(CurrentWeapon.AmmoCaseCount <= 0)

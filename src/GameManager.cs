@@ -527,7 +527,7 @@ public class GameManager : MonoBehaviour
 
             inst.transform.SetParent(spawnLoot);
             inst.name = go.name;
-            inst.transform.localPosition = spawnLoot.position;
+            inst.transform.position = spawnLoot.position;
             inst.transform.localScale = new Vector2(30,30);
         }
     }

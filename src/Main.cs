@@ -194,7 +194,7 @@ public class Main : MonoBehaviour
             GlobalData.Diamond = PlayerPrefs.GetInt("Diamond");
         }
 
-        if (PlayerPrefs.HasKey("numberAvatar"))
+        if (PlayerPrefs.HasKey("AvatarNumber"))
         {
             GlobalData.AvatarNumber = PlayerPrefs.GetInt("AvatarNumber");
         }

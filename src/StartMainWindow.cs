@@ -26,6 +26,10 @@ public class StartMainWindow : MonoBehaviour
 
     public void GetRewardWindow()
     {
+        // The flag is cleared by the first tap, so another tap before the window closes pays
+        // nothing more.
+        if (GlobalData.isReadyShowLevelUp == 0)
+            return;
         ParticleCoin.transform.position = LevelRewardWindow.transform.GetChild(0).GetChild(0).position;
         ParticleCoin.Play();
 

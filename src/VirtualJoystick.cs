@@ -27,8 +27,8 @@ public class VirtualJoystick : MonoBehaviour, IDragHandler,IPointerUpHandler, IP
             pos.x = pos.x / bgImage.rectTransform.sizeDelta.x;
             pos.y = pos.y / bgImage.rectTransform.sizeDelta.y;
 
-            // This maps the fraction onto the stick range, e.g. 0.5 gives 0.75 and 0.125 gives 0.
-            inputVector = new Vector3(pos.x * 2 - 0.25f, 0, pos.y * 2 - 0.25f);
+            // This maps the fraction onto the stick range, e.g. 0.5 gives 1 and 0 gives 0.
+            inputVector = new Vector3(pos.x * 2, pos.y * 2, 0);
             // The vector is clamped to unit length, so each axis stays within -1..1.
             inputVector = (inputVector.magnitude > 1.0f) ? inputVector.normalized : inputVector;
 

@@ -44,6 +44,11 @@ public class BattleTests
     {
         using var play = new Play(Play.Veteran());
         play.ToBattle();
+        // The stick's neutral point is its centre, the same either way, and up is its y.
+        play.Do("touch MoveJoystick 60 0");
+        Assert.Equal(new Vector2(1, 0), Player.InputMobileVectorMove);
+        play.Do("touch MoveJoystick -40 90");
+        Assert.Equal(new Vector2(0, 1), Player.InputMobileVectorMove);
         float start = X(Player);
         play.Do("touch MoveJoystick 150 0");
         play.Wait(1);

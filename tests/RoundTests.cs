@@ -26,6 +26,7 @@ public class RoundTests
         play.ToBattle();
         Assert.Equal("B4", Manager.currentNameLevel);
         Assert.Equal(32, Manager.AllLevels.Sum(l => l.transform.Find("Props/LootPoints").Cast<Transform>().Sum(point => point.childCount)));
+        Assert.All(Manager.AllHouses, house => Assert.True(Vector2.Distance(house.transform.GetChild(1).position, house.transform.GetChild(1).GetChild(0).position) < 0.01f));
         Assert.Matches("^1:5[0-9]$", Text("Timer"));
         play.Wait(16);
         Assert.True(Manager.GeneralCountPlayers < 25);

@@ -49,6 +49,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) { loaded = true; }
         public bool IsLoaded() => loaded;
         public void Show() { loaded = false; }
+        public void Destroy() { loaded = false; }
     }
 
     public class Reward : EventArgs { }
