@@ -35,18 +35,18 @@ public class Case_Manager : MonoBehaviour
 
     private void InitCountChest()
     {
-        bool isFree=true;
+        bool isEmpty=true;
         // The "no chests" text shows only when every chest count is zero.
         for (int i = 0; i < GlobalData.ChestCount.Length; i++)
         {
             if (GlobalData.ChestCount[i]>0)
             {
-                isFree = false;
+                isEmpty = false;
                 break;
             }
                 
         }
-        TextNoChest.SetActive(isFree);
+        TextNoChest.SetActive(isEmpty);
     }
     //Добавление и удаление кейсов на нужные места
     private void CountManager()

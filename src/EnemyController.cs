@@ -891,14 +891,14 @@ public class EnemyController : MonoBehaviour
     void EquipObj(GameObject obj)
     {
         ChangeWeapon(obj.GetComponent<WeaponManager>().WeaponType);
-        GameObject _obj = AllWeapons.Find(x => x.name == obj.name);
-        Weapons[typeWeapon] = _obj;
-        _obj.SetActive(true);
+        GameObject heldWeapon = AllWeapons.Find(x => x.name == obj.name);
+        Weapons[typeWeapon] = heldWeapon;
+        heldWeapon.SetActive(true);
         if (CurrentWeapon != null)
         {
             CurrentWeapon.gameObject.SetActive(false);
         }
-        CurrentWeapon = _obj.GetComponent<WeaponManager>();
+        CurrentWeapon = heldWeapon.GetComponent<WeaponManager>();
         gManager.AllWeapons.Remove(obj);
         Destroy(obj);
         TargetWeapon = null;

@@ -91,7 +91,7 @@ public class GameManager : MonoBehaviour
     private bool isRewarded;
     private bool isDeadFatic;
 
-    private List<GameObject> isCloseBoxObj = new List<GameObject>();
+    private List<GameObject> closedBoxObj = new List<GameObject>();
 
     
     private float minutes;
@@ -103,7 +103,7 @@ public class GameManager : MonoBehaviour
 
     private int countCloseZone;
 
-    private int IsRewardedCoin;
+    private int rewardedCoin;
 
     private int countTransferAnalitics;
     private int countWayAnalitics;
@@ -436,7 +436,7 @@ public class GameManager : MonoBehaviour
             // This stores twice the reward, and isRewardedVideoADS grants it on top of the coins
             // already added above. After a rewarded ad the player holds three times rewardCount in
             // total.
-            IsRewardedCoin = rewardCount*2;
+            rewardedCoin = rewardCount*2;
 
             GlobalData.Coin += rewardCount;
             PlayerPrefs.SetInt("Coin", GlobalData.Coin);
@@ -475,14 +475,14 @@ public class GameManager : MonoBehaviour
     {
         if(!isRewarded)
         {
-            GlobalData.Coin += IsRewardedCoin;
+            GlobalData.Coin += rewardedCoin;
             PlayerPrefs.SetInt("Coin", GlobalData.Coin);
 
-            GlobalData.MissionValue[5] +=IsRewardedCoin;
+            GlobalData.MissionValue[5] +=rewardedCoin;
             PlayerPrefs.SetInt("MissionValue" + 5 , GlobalData.MissionValue[5]);
             print("Mission 5: " +GlobalData.MissionValue[5]);
 
-            RewardCoin.text = IsRewardedCoin.ToString();
+            RewardCoin.text = rewardedCoin.ToString();
             
             VideoRewardedButton.SetActive(false);
             isRewarded = true;
@@ -504,9 +504,9 @@ public class GameManager : MonoBehaviour
         {
                 Transform spawnLoot = AllLevels[i].transform.GetChild(0).GetChild(AllLevels[i].transform.GetChild(0).childCount-1).GetChild(a);
 
-                int countLoot = Random.Range(0, 101);
+                int lootRoll = Random.Range(0, 101);
 
-                GameObject go = countLoot < 40 ? Loots[Random.Range(0, 6)] : countLoot >= 40 && countLoot < 90 ? Loots[Random.Range(6, 8)] : Loots[Random.Range(8, Loots.Length)];
+                GameObject go = lootRoll < 40 ? Loots[Random.Range(0, 6)] : lootRoll >= 40 && lootRoll < 90 ? Loots[Random.Range(6, 8)] : Loots[Random.Range(8, Loots.Length)];
 
                 GameObject inst = Instantiate(go, spawnLoot.position, go.transform.rotation);
                 inst.name = go.name;
@@ -519,9 +519,9 @@ public class GameManager : MonoBehaviour
 
             Transform spawnLoot = AllHouses[a].transform.GetChild(1);
 
-            int countLoot = Random.Range(0, 101);
+            int lootRoll = Random.Range(0, 101);
             
-            GameObject go = countLoot < 40 ? Loots[Random.Range(0, 6)] : countLoot >= 40 && countLoot < 90 ? Loots[Random.Range(6, 8)] : Loots[Random.Range(8, Loots.Length)];
+            GameObject go = lootRoll < 40 ? Loots[Random.Range(0, 6)] : lootRoll >= 40 && lootRoll < 90 ? Loots[Random.Range(6, 8)] : Loots[Random.Range(8, Loots.Length)];
 
             GameObject inst = Instantiate(go);
 
@@ -580,19 +580,19 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// In the tutorial, this closes all four listed boxes in random order after a 59-second
-    /// warning. They go into isCloseBoxObj so later checks skip them.
+    /// warning. They go into closedBoxObj so later checks skip them.
     /// </summary>
     public void TutorialCloseZone()
     {
         if(!isClosed)
         {
-            string[] maxNames = {"D4", "A3", "B2", "C1"}; 
+            string[] boxNames = {"D4", "A3", "B2", "C1"}; 
 
             List<GameObject> allBoxObj = new List<GameObject>();
 
-            for(int i = 0; i < maxNames.Length; i++)
+            for(int i = 0; i < boxNames.Length; i++)
             {
-                string _name = maxNames[i];
+                string _name = boxNames[i];
                 allBoxObj.Add(pManager.ContainerBox.Find(x => x.name == _name));
             }
 
@@ -604,7 +604,7 @@ public class GameManager : MonoBehaviour
                 allBoxObj.Remove(go);
 
                 objNextClosedZone[i] = go;
-                isCloseBoxObj.Add(go);
+                closedBoxObj.Add(go);
 
             }
             secontToClosed = 59;
@@ -616,7 +616,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// A countdown of minutes and seconds runs while no zone is closing. When both reach zero,
     /// random boxes from the wave's candidate list are picked to close. Boxes already in
-    /// isCloseBoxObj are excluded, so the tutorial closure and earlier waves are never picked
+    /// closedBoxObj are excluded, so the tutorial closure and earlier waves are never picked
     /// twice. The number picked must not exceed the candidates that remain, or allBoxObj[number]
     /// fails on an empty list.
     /// </summary>
@@ -632,23 +632,23 @@ public class GameManager : MonoBehaviour
             // ends.
             List<GameObject> allBoxObj = new List<GameObject>();
 
-            string[] maxNames;
+            string[] boxNames;
             switch (CountWave)
             {
                 case 1:
                     
-                    maxNames = new string[] { "B4", "C4", "D4", "D3", "D2"};
+                    boxNames = new string[] { "B4", "C4", "D4", "D3", "D2"};
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -689,7 +689,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
 
@@ -701,17 +701,17 @@ public class GameManager : MonoBehaviour
 
                     case 2:
                     
-                    maxNames = new string[] { "B3", "C3", "C2", "D1"};
+                    boxNames = new string[] { "B3", "C3", "C2", "D1"};
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -749,7 +749,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
 
@@ -760,17 +760,17 @@ public class GameManager : MonoBehaviour
 
                 case 3:
                     
-                    maxNames = new string[] { "A4", "A3", "B2"};
+                    boxNames = new string[] { "A4", "A3", "B2"};
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -808,7 +808,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
 
@@ -820,17 +820,17 @@ public class GameManager : MonoBehaviour
                     
                     case 4:
                     
-                    maxNames = new string[] {"A2", "A1", "B1", "C1"}; 
+                    boxNames = new string[] {"A2", "A1", "B1", "C1"}; 
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -868,7 +868,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
 
@@ -882,17 +882,17 @@ public class GameManager : MonoBehaviour
 
                     // Waves 4 to 6 share these four names, so across those waves at most four
                     // boxes close: 2, then 1, then 1.
-                    maxNames = new string[] {"A2", "A1", "B1", "C1"}; 
+                    boxNames = new string[] {"A2", "A1", "B1", "C1"}; 
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -930,7 +930,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
 
@@ -942,17 +942,17 @@ public class GameManager : MonoBehaviour
                     case 6:
                     
 
-                    maxNames = new string[] {"A2", "A1", "B1", "C1"}; 
+                    boxNames = new string[] {"A2", "A1", "B1", "C1"}; 
 
-                    for (int i = 0; i < maxNames.Length; i++)
+                    for (int i = 0; i < boxNames.Length; i++)
                     {
-                        string _name = maxNames[i];
+                        string _name = boxNames[i];
 
                         // Проверяем, не является ли текущий объект уже закрытым
                         bool isAlreadyClosed = false;
-                        foreach (GameObject isCloseObj in isCloseBoxObj)
+                        foreach (GameObject closedObj in closedBoxObj)
                         {
-                            if (isCloseObj.name == _name)
+                            if (closedObj.name == _name)
                             {
                                 isAlreadyClosed = true;
                                 break;
@@ -988,7 +988,7 @@ public class GameManager : MonoBehaviour
                                 allBoxObj.Remove(go);
                                 
                                 objNextClosedZone[i] = go;
-                                isCloseBoxObj.Add(go);
+                                closedBoxObj.Add(go);
                             }
                             secontToClosed = 59;
                             

@@ -19,34 +19,34 @@ public class HitManager : MonoBehaviour
         {
             // Target to the right of the attacker, who holds this hitbox, gives 1, otherwise -1,
             // including when directly above.
-            float RandomPoint = transform.parent.position.x - collision.transform.position.x;
-            if (RandomPoint < 0)
+            float dir = transform.parent.position.x - collision.transform.position.x;
+            if (dir < 0)
             {
-                RandomPoint = 1;
+                dir = 1;
             }
             else
             {
-                RandomPoint = -1;
+                dir = -1;
             }
 
-            collision.gameObject.GetComponent<EnemyController>().Damage(Random.Range(Damage[0], Damage[1]), RandomPoint, collision.transform.position, isPlayer);
+            collision.gameObject.GetComponent<EnemyController>().Damage(Random.Range(Damage[0], Damage[1]), dir, collision.transform.position, isPlayer);
 
             GetComponent<AudioSource>().Play();
         }
         else if(collision.CompareTag("Player"))
         {
-            float RandomPoint = transform.parent.position.x - collision.transform.position.x;
+            float dir = transform.parent.position.x - collision.transform.position.x;
 
-            if (RandomPoint < 0)
+            if (dir < 0)
             {
-                RandomPoint = 1;
+                dir = 1;
             }
             else
             {
-                RandomPoint = -1;
+                dir = -1;
             }
 
-            collision.gameObject.GetComponent<PlayerController>().Damage(Random.Range(Damage[0], Damage[1]), RandomPoint, collision.transform.position);
+            collision.gameObject.GetComponent<PlayerController>().Damage(Random.Range(Damage[0], Damage[1]), dir, collision.transform.position);
 
             GetComponent<AudioSource>().Play();
         }

@@ -32,7 +32,7 @@ public class Leaderboard_manager : MonoBehaviour
     {
         // Ascending by the kill text in child 4; int.Parse throws if any row holds non-numeric
         // text.
-        AllOtherPlayers = AllOtherPlayers.OrderBy(_kills => int.Parse(_kills.transform.GetChild(4).GetComponent<Text>().text)).ToList();
+        AllOtherPlayers = AllOtherPlayers.OrderBy(row => int.Parse(row.transform.GetChild(4).GetComponent<Text>().text)).ToList();
 
         for (int i = 0; i < AllOtherPlayers.Count; i++)
         {

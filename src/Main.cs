@@ -22,7 +22,7 @@ public class Main : MonoBehaviour
     public InputField NameInput;
     public Image FlagSelected;
     public List<Sprite> AllFalgSprite;
-    string numberFlag = "us";
+    string nameFlag = "us";
 
     [Header("Main window")]
     public Image FlagImageMain;
@@ -87,7 +87,7 @@ public class Main : MonoBehaviour
         }
         FlagImageMain.sprite = AllFalgSprite.Find(x => x.name == GlobalData.nameFlag);
         // The saved flag stays unless another is picked before the form is saved.
-        numberFlag = GlobalData.nameFlag;
+        nameFlag = GlobalData.nameFlag;
         NicknameMain.text = GlobalData.Nickname;
         LevelMain.text = GlobalData.LevelPlayer.ToString();
         ExpBar.fillAmount = GlobalData.ExpPlayer;
@@ -500,7 +500,7 @@ public class Main : MonoBehaviour
         FlagSelected.sprite = AllFalgSprite.Find(x => x.name == image.sprite.name);
         FlagImageMain.sprite = FlagSelected.sprite;
         // The flag name is only kept here; it is saved when StartMainCorountine runs.
-        numberFlag = AllFalgSprite.Find(x => x.name == image.sprite.name).name;
+        nameFlag = AllFalgSprite.Find(x => x.name == image.sprite.name).name;
         StartCoroutine(SelectFlagCorountine(false));
     }
 
@@ -592,8 +592,8 @@ public class Main : MonoBehaviour
         GlobalData.Nickname = NameInput.text;
         PlayerPrefs.SetString("Nickname", NameInput.text);
         NicknameMain.text = GlobalData.Nickname;
-        GlobalData.nameFlag = numberFlag;
-        PlayerPrefs.SetString("NumberFlag", numberFlag);
+        GlobalData.nameFlag = nameFlag;
+        PlayerPrefs.SetString("NumberFlag", nameFlag);
 
         BlackPanel.Play("Close");
         yield return new WaitForSeconds(0.5f);//open windows

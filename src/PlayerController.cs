@@ -173,15 +173,15 @@ public class PlayerController : MonoBehaviour
     void EquipObj(GameObject obj)
     {
         WeaponManager pickup = obj.GetComponent<WeaponManager>();
-        GameObject _obj = AllWeapons.Find(x => x.name == obj.name);
+        GameObject heldWeapon = AllWeapons.Find(x => x.name == obj.name);
         if (CurrentWeapon != null)
         {
             CurrentWeapon.StopShoot();
             CurrentWeapon.gameObject.SetActive(false);
         }
         numberTypeWeapon = pickup.WeaponType;
-        _obj.SetActive(true);
-        CurrentWeapon = _obj.GetComponent<WeaponManager>();
+        heldWeapon.SetActive(true);
+        CurrentWeapon = heldWeapon.GetComponent<WeaponManager>();
         CurrentWeapon.AmmoCount = pickup.AmmoCount;
         CurrentWeapon.AmmoCaseCount = pickup.AmmoCaseCount;
         gManager.AllWeapons.Remove(obj);
