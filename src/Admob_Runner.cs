@@ -173,8 +173,7 @@ public class Admob_Runner : MonoBehaviour
 
     private void RewardedVideoManager()
     {
-        Scene scn = SceneManager.GetActiveScene();
-        switch (scn.name)
+        switch (SceneManager.GetActiveScene().name)
         {
             case "Main":
                 // With no card the video was for the timed free chest; otherwise the card's

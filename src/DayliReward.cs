@@ -41,7 +41,7 @@ public class DayliReward : MonoBehaviour
         currentDate = new System.DateTime(savedDate[2], savedDate[1], savedDate[0]);
         // countDay is whole days since the saved start date, e.g. start on the 3rd and open on the
         // 5th gives 2.
-        countDay = int.Parse(System.DateTime.Now.Subtract(currentDate).Days.ToString());
+        countDay = System.DateTime.Now.Subtract(currentDate).Days;
         if (isAddTime==1)
                     newRewardedTime = new System.DateTime(savedTime[5], savedTime[4], savedTime[3], savedTime[0], savedTime[1], savedTime[2]);
     }
@@ -166,9 +166,9 @@ public class DayliReward : MonoBehaviour
         {
             // Components are negated because the deadline lies ahead, e.g. 1 h 2 min left gives
             // 1:02:00; whole days of the span are not shown.
-            countHour = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Hours.ToString());
-            countMinute = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Minutes.ToString());
-            countSecond = -int.Parse(System.DateTime.Now.Subtract(newRewardedTime).Seconds.ToString());
+            countHour = -System.DateTime.Now.Subtract(newRewardedTime).Hours;
+            countMinute = -System.DateTime.Now.Subtract(newRewardedTime).Minutes;
+            countSecond = -System.DateTime.Now.Subtract(newRewardedTime).Seconds;
 
             isReadyOpenChest = isWaitRewarded == 1;
 

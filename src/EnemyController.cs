@@ -826,8 +826,7 @@ public class EnemyController : MonoBehaviour
     /// </summary>
     void Approach(bool attackMode)
     {
-        bool test = true;
-        if (attackMode == test)
+        if (attackMode)
         {
             if (Target == TargetWeapon)
             {
@@ -980,11 +979,11 @@ public class EnemyController : MonoBehaviour
                 {
                     if (start)
                     {
-                        CurrentWeapon.GetComponent<WeaponManager>().Shoot();
+                        CurrentWeapon.Shoot();
                     }
                     else
                     {
-                        CurrentWeapon.GetComponent<WeaponManager>().StopShoot();
+                        CurrentWeapon.StopShoot();
 
                     }
                 }
@@ -1038,17 +1037,17 @@ public class EnemyController : MonoBehaviour
     {
         if (typeWeapon != 0)
         {
-            GameObject b = Instantiate(CurrentWeapon.name == "Shotgun" ? BulletShotgun : Bullet, CurrentWeapon.GetComponent<WeaponManager>().Firepos.position, Quaternion.Euler(0, 0, Quaternion.identity.z + (Random.Range(-2, 2))));
+            GameObject b = Instantiate(CurrentWeapon.name == "Shotgun" ? BulletShotgun : Bullet, CurrentWeapon.Firepos.position, Quaternion.Euler(0, 0, Quaternion.identity.z + (Random.Range(-2, 2))));
             if (CurrentWeapon.name == "Shotgun")
             {
                 b.transform.localScale = new Vector2(transform.localScale.x > 0 ? 1 : -1, b.transform.localScale.y);
                 // Damage is drawn from the weapon's Damage[0] and Damage[1] pair, using
                 // Random.Range semantics for that pair's type.
-                b.GetComponent<Bullet_Shotgun>().Damage = (UnityEngine.Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]));
+                b.GetComponent<Bullet_Shotgun>().Damage = (UnityEngine.Random.Range(CurrentWeapon.Damage[0], CurrentWeapon.Damage[1]));
             }
             else {
                 b.GetComponent<Rigidbody2D>().velocity = transform.localScale.x > 0 ? -b.transform.right * 30f : b.transform.right * 30f;
-            b.GetComponent<BulletManager>().Damage = (UnityEngine.Random.Range(CurrentWeapon.GetComponent<WeaponManager>().Damage[0], CurrentWeapon.GetComponent<WeaponManager>().Damage[1]));
+            b.GetComponent<BulletManager>().Damage = (UnityEngine.Random.Range(CurrentWeapon.Damage[0], CurrentWeapon.Damage[1]));
         }
             Destroy(b, 0.5f);
             CurrentWeapon.GetComponent<AudioSource>().Play();

@@ -220,7 +220,7 @@ public class GameManager : MonoBehaviour
             {
 
             }
-            else if(!AllBots[i].gameObject.activeInHierarchy)
+            else if(!AllBots[i].activeInHierarchy)
             {
                 GameObject go = AllBots[i];
 
@@ -325,7 +325,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                     player.GetComponent<PlayerController>().Damage(5, 0 , (Vector2)player.transform.position);
+                     player.GetComponent<PlayerController>().Damage(5, 0 , player.transform.position);
                      timerFatic = 1;
                      if(player.GetComponent<PlayerController>().Health <= 0){
                         isDeadFatic = true;
@@ -460,7 +460,7 @@ public class GameManager : MonoBehaviour
 
             for(int i = 0; i < AllBots.Count; i++)
             {
-                Destroy(AllBots[i].gameObject);
+                Destroy(AllBots[i]);
             }
 
             print("----------GameOver----------");
