@@ -682,7 +682,7 @@ public class GameManager : MonoBehaviour
                         {
                             // Если время истекло и минут больше не осталось, начинаем закрытие случайных объектов
                             objNextClosedZone = new GameObject[5];
-                            for (int i = 0; i < 5; i++)
+                            for (int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
@@ -742,7 +742,7 @@ public class GameManager : MonoBehaviour
                         {
                             // Если время истекло и минут больше не осталось, начинаем закрытие случайных объектов
                             objNextClosedZone = new GameObject[4];
-                            for (int i = 0; i < 4; i++)
+                            for (int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
@@ -801,7 +801,7 @@ public class GameManager : MonoBehaviour
                         {
                             // Если время истекло и минут больше не осталось, начинаем закрытие случайных объектов
                             objNextClosedZone = new GameObject[3];
-                            for (int i = 0; i < 3; i++)
+                            for (int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
@@ -861,7 +861,7 @@ public class GameManager : MonoBehaviour
                         {
                             // Если время истекло и минут больше не осталось, начинаем закрытие случайных объектов
                             objNextClosedZone = new GameObject[2];
-                            for (int i = 0; i < 2; i++)
+                            for (int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
@@ -923,7 +923,7 @@ public class GameManager : MonoBehaviour
                         {
                             // Если время истекло и минут больше не осталось, начинаем закрытие случайных объектов
                             objNextClosedZone = new GameObject[1];
-                            for (int i = 0; i < 1; i++)
+                            for (int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
@@ -981,7 +981,7 @@ public class GameManager : MonoBehaviour
                         else
                         {
                             objNextClosedZone = new GameObject[1];
-                            for(int i = 0; i < 1; i++)
+                            for(int i = 0; i < objNextClosedZone.Length; i++)
                             {
                                 int number = Random.Range(0, allBoxObj.Count);
                                 GameObject go = allBoxObj[number];
